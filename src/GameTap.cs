@@ -1,0 +1,125 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Fills its grid with one button per data row for the category set in TapType.
+/// </summary>
+public class GameTap : MonoBehaviour
+{
+    public string PrefabPath;
+    public HDDefine.CategoryTapButtonType TapType;
+
+    UIGrid Grid;
+
+    /// <summary>
+    /// Keyed by HeroData.Index; duplicate indices make Add throw.
+    /// </summary>
+    Dictionary<int, HeroButton> ButtonList;
+
+    // Use this for initialization
+    void Start()
+    {
+        ButtonList = new Dictionary<int, HeroButton>();
+        Grid = GetComponent<UIGrid>();
+
+        switch (TapType)
+        {
+            case HDDefine.CategoryTapButtonType.Hero:
+                LoadHeroButton();
+                break;
+            case HDDefine.CategoryTapButtonType.Training:
+                LoadTraningButton();
+                break;
+            case HDDefine.CategoryTapButtonType.Item:
+                LoadItemButton();
+                break;
+            case HDDefine.CategoryTapButtonType.Shop:
+                LoadShopButton();
+                break;
+            case HDDefine.CategoryTapButtonType.Deco:
+                LoadDecoButton();
+                break;
+        }
+
+        // Buttons were parented in the load step, so the grid lays them out after all are added.
+        Grid.Reposition();
+        Grid.repositionNow = true;
+
+    }
+
+    void LoadHeroButton()
+    {
+        // Button transforms are reset before Initialize; parenting with false keeps these local
+        // values.
+        for (int i = 0; i < DataManager.GetInstance().GetHeroDataCount(); i++)
+        {
+            HeroButton Temp = AssetsManager.GetInstance().Load<HeroButton>(PrefabPath);
+            HeroData Data = DataManager.GetInstance().GetHeroData(i);
+
+            ButtonList.Add(Data.Index, Temp);
+
+            Temp.transform.localPosition = Vector3.zero;
+            Temp.transform.localRotation = Quaternion.identity;
+            Temp.transform.localScale = Vector3.one;
+
+            Temp.Initialize(Data);
+            Temp.transform.SetParent(transform, false);
+        }
+    }
+    void LoadTraningButton()
+    {
+        for (int i = 0; i < DataManager.GetInstance().GetHeroDataCount(); i++)
+        {
+            TraningButton Temp = AssetsManager.GetInstance().Load<TraningButton>(PrefabPath);
+            HeroData Data = DataManager.GetInstance().GetHeroData(i);
+
+            Temp.Initialize(Data);
+            Temp.transform.SetParent(transform, false);
+
+            // Training buttons are also registered globally so other code can reach them.
+            DataManager.GetInstance().TraningButtonList.Add(Temp);
+        }
+    }
+    void LoadItemButton()
+    {
+        for (int i = 0; i < DataManager.GetInstance().GetItemDataCount(); i++)
+        {
+            ItemButton Temp = AssetsManager.GetInstance().Load<ItemButton>(PrefabPath);
+            ItemData Data = DataManager.GetInstance().GetItemData(i);
+
+            Temp.Initialize(Data);
+            Temp.transform.SetParent(transform, false);
+        }
+    }
+    void LoadShopButton()
+    {
+        for (int i = 0; i < DataManager.GetInstance().GetShopDataCount(); i++)
+        {
+            ShopButton Temp = AssetsManager.GetInstance().Load<ShopButton>(PrefabPath);
+            ShopData Data = DataManager.GetInstance().GetShopData(i);
+
+            Temp.Initialize(Data);
+            Temp.transform.SetParent(transform, false);
+        }
+    }
+
+    void LoadDecoButton()
+    {
+        // Iterates decoration enum values from Deco_HeroCopy up to but not including 10; DecoLevel
+        // must have that many entries.
+        for (HDDefine.DecoType i = HDDefine.DecoType.Deco_HeroCopy; (int)i < 10; i++)
+        {
+            DecoButton Temp = AssetsManager.GetInstance().Load<DecoButton>(PrefabPath);
+            Temp.Initialize(i, DataManager.GetInstance().GetUserInfo().DecoLevel[(int)i]);
+            Temp.transform.SetParent(transform, false);
+        }
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+}
