@@ -437,7 +437,7 @@ public class DataManager : Unity_Singleton<DataManager>
 
             // Rank is only read once the load has succeeded; the state is Finish before
             // mGoogleRank is set.
-            GPLeaderBoard leaderboard = Singleton<GooglePlayManager>.Instance.GetLeaderBoard("YOUR_LEADERBOARD_ID");
+            GPLeaderBoard leaderboard = Singleton<GooglePlayManager>.Instance.GetLeaderBoard("LEADERBOARD_ID");
 
             mGoogleRank = leaderboard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).Rank;
         }

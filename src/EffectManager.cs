@@ -126,6 +126,7 @@ public class EffectManager : MonoBehaviour
     {
         LevelUpEffect = Resources.Load("Prefab/Effect/LevelUpEffect") as GameObject;
         LevelUpEffect2 = Resources.Load("Prefab/Effect/HeroLevelUp") as GameObject;
+        CriticalEffectParent = gameObject;
     }
 
     /// <summary>

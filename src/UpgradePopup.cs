@@ -1,7 +1,6 @@
 using HDDefine;
 using HDPopup;
 using HDTextLanguage;
-using ROW;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,6 @@
+namespace HDSound
+{
+    public enum BGMType
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace LanviRex
+{
+    public delegate void NetworkCallBack();
+}
