@@ -105,6 +105,7 @@ public class DecoBuff : ChildMain
 
 				EffectBase DivineDecoEffect = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<EffectBase>(Decolist.Find(data => data.type == HDDefine.DecoType.Deco_ThunderboltTemple).effect.gameObject);
 				DivineDecoEffect.transform.parent = gameMain.EffectParent;
+				DivineDecoEffect.Play();
 				gameMain.MonsterAttack(intFinalDamage, DivineDecoEffect, Vector3.zero);
 
 				deco.currentTime = 0;

@@ -21,7 +21,7 @@ public class LocalizeText : MonoBehaviour
         TextManager.GetInstance().AddLocalizeText(this);
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         TextManager.GetInstance().RemoveLocalizeText(this);
     }

@@ -70,8 +70,8 @@ public class Monster : MonoBehaviour
     {
         MonsterAnimation.PlayAnimation(AnimationType.attack);
 
-        // Each call adds another handler that is never removed, so earlier attack callbacks fire
-        // again on later animation ends.
+        // Only this attack's handler is kept beside End, so each swing reports its end once.
+        MonsterAnimation.onEnd = End;
         MonsterAnimation.onEnd += (animationType) =>
         {
             MonsterAnimation.PlayAnimation(AnimationType.waiting, true);

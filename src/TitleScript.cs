@@ -38,7 +38,7 @@ public class TitleScript : MonoBehaviour {
 			Unity_Singleton<DataManager>.GetInstance().UniqueID = PlayerPrefs.GetString( "UUID" );
 		}
         
-        Unity_Singleton<TextManager>.GetInstance();
+        Unity_Singleton<TextManager>.GetInstance().TextInitialize();
 
         Button.gameObject.SetActive(false);
 
