@@ -96,7 +96,7 @@ public class Buff
 		// from a Dictionary while enumerating it throws.
 		foreach(KeyValuePair<HDDefine.BuffType, BuffData> i in this.BuffList)
 		{
-			if (i.Value.fTime > 0)
+			if (i.Value.fTime >= 0)
 			{
 				i.Value.fTime = i.Value.fTime - Time.deltaTime;
 
@@ -143,8 +143,7 @@ public class Buff
 
 
                 // This check runs after the decrement in the same frame, so a buff that goes below
-                // zero is hidden and removed that frame. A buff at exactly 0 is skipped by the
-                // check above and is never removed.
+                // zero is hidden and removed that frame.
                 if (i.Value.fTime < 0)
 				{
 					switch(i.Value.buffType)

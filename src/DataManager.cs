@@ -606,7 +606,11 @@ public class DataManager : Unity_Singleton<DataManager>
 
                                 data.UpgradeInfo[j].AddPrice += data.UpgradeInfo[j].AddPriceAdd;
 
-                                data.AddAttack(data.UpgradeInfo[j].AttackAdd);
+                                // The bonus slot raises the attack percent, as a bonus upgrade does.
+                                if (j == (int)HDDefine.HeroUpgradeType.Bonus)
+                                    data.AddAttackRate(data.UpgradeInfo[j].AttackAdd);
+                                else
+                                    data.AddAttack(data.UpgradeInfo[j].AttackAdd);
 
                                 data.UpgradeInfo[j].HeroLevel++;
                             }

@@ -319,9 +319,8 @@ public class GameMain : MonoBehaviour {
             }
         }
 
-        if (Unity_Singleton<DataManager>.GetInstance().publicBuff.IsValue(HDDefine.BuffType.Buff_AutoPlay))
         {
-            // A buff value of exactly 1 means off; any other value turns auto play on.
+            // A buff value of exactly 1 (no buff) means off; any other value turns auto play on.
             if (Unity_Singleton<DataManager>.GetInstance().publicBuff.GetValue(HDDefine.BuffType.Buff_AutoPlay) != 1)
             {
                 Unity_Singleton<DataManager>.GetInstance().GetUserInfo().AutoPlay = true;

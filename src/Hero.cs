@@ -69,9 +69,8 @@ public class Hero : MonoBehaviour
             return;
         }
 
-        // Walking continues until the attack animation has begun. PlayAnimation skips requests for
-        // the animation already playing, so repeat calls during attack do nothing.
-        if (HeroAnimation.CurrentAnimationType != AnimationType.attack)
+        // Walking continues until the attack animation has begun, and a dead hero walks no more.
+        if (HeroAnimation.CurrentAnimationType == AnimationType.walking)
         {
             fTime += Time.deltaTime;
             // Progress equals elapsed time over GotoTime, scaled by MoveSpeed. It is not clamped,

@@ -73,9 +73,9 @@ public class Missile : MonoBehaviour
 
             Vector3 A = StartPos;
             Vector3 B = TargetPos;
-            // The arc centre is half the offset from start to target, pushed 200 units down. The
+            // The arc centre is the midpoint of start and target, pushed 200 units down. The
             // missile then travels a circle of radius |centre − start| between the two angles.
-            CenterPos = (B - A) / 2f + new Vector3(0f, -200f, 0f);
+            CenterPos = (A + B) / 2f + new Vector3(0f, -200f, 0f);
 
             Vector3 c = CenterPos - A;
             Vector3 d = CenterPos - B;

@@ -98,6 +98,8 @@ public static class Scenes
         title.TouchSprite.spriteName = "touch_kr";
         title.TouchSpriteUS = Add<UISprite>("TouchUS", title.Button.gameObject);
         title.TouchSpriteUS.spriteName = "touch_us";
+        // The scene holds a configured SoundManager (mixers), so its music player finds that one.
+        Object.Instantiate(Resources.Load("Prefab/Sound/SoundManager"));
         var music = Add<HDSound.SoundPlayer>("TitleMusic", root);
         music.source = Resources.Load<AudioSource>("Prefab/Sound/TitleBGM");
         music.BGM = true;
@@ -209,6 +211,7 @@ public static class Scenes
 
         main.GAv4 = Obj("Analytics", root).AddComponent<GoogleAnalyticsV4>();
         main.audioLIstener = Obj("Camera", root).AddComponent<AudioListener>();
+        Object.Instantiate(Resources.Load("Prefab/Sound/SoundManager"));
         var music = Add<HDSound.SoundPlayer>("MainMusic", root);
         music.source = Resources.Load<AudioSource>("Prefab/Sound/MainBGM");
         music.BGM = true;

@@ -31,7 +31,7 @@ namespace HDSound
             }
             set
             {
-                SFXMixer.SetFloat("master", value ? 1 : 0);
+                SFXMixer.SetFloat("master", value ? 0 : -80);
             }
         }
 
@@ -46,7 +46,7 @@ namespace HDSound
             }
             set
             {
-                BGMMixer.SetFloat("master", value ? 1 : 0);
+                BGMMixer.SetFloat("master", value ? 0 : -80);
             }
         }
 
