@@ -40,12 +40,9 @@ namespace Spine
 
     public class Skeleton
     {
-        string skin;
-
-        // Placeholder art: every skin name is accepted.
+        // Placeholder art: every skin name is accepted, and there is nothing to dress.
         public void SetSkin(string skinName)
         {
-            skin = skinName;
         }
     }
 

@@ -48,11 +48,8 @@ namespace UnityEngine
                     m_EnableSent = true;
                     Lifecycle.Send(this, "OnEnable");
                 }
-                else if (!value && m_EnableSent)
-                {
-                    m_EnableSent = false;
-                    Lifecycle.Send(this, "OnDisable");
-                }
+                else if (!value)
+                    Lifecycle.Disable(this);
             }
         }
     }

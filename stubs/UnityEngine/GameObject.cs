@@ -138,24 +138,12 @@ namespace UnityEngine
             return false;
         }
 
-        // Active objects only, at any depth; "A/B" matches B under A, "/A" a root named A.
+        // The first active object of that name, at any depth.
         public static GameObject Find(string name)
         {
-            string[] parts = name.Trim('/').Split('/');
             foreach (GameObject go in EngineHost.s_Objects)
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy)
-                    continue;
-                Transform t = go.m_Transform;
-                int i = parts.Length - 1;
-                while (i >= 0 && !(t is null) && t.m_GameObject.name == parts[i])
-                {
-                    t = t.m_Parent;
-                    i--;
-                }
-                if (i < 0 && (!name.StartsWith("/") || t is null))
+                if (!go.m_Destroyed && go.activeInHierarchy && go.name == name)
                     return go;
-            }
             return null;
         }
 

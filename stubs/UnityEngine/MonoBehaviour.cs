@@ -217,6 +217,16 @@ namespace UnityEngine
             }
         }
 
+        // OnDisable once for a behaviour that had OnEnable.
+        internal static void Disable(Behaviour b)
+        {
+            if (b.m_EnableSent)
+            {
+                b.m_EnableSent = false;
+                Send(b, "OnDisable");
+            }
+        }
+
         internal static void ActiveChanged(GameObject go, bool was)
         {
             if (!go.m_InWorld || go.m_Destroyed)
@@ -247,13 +257,8 @@ namespace UnityEngine
         internal static void Deactivate(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
-            {
-                if (c is Behaviour b && b.m_EnableSent)
-                {
-                    b.m_EnableSent = false;
-                    Send(b, "OnDisable");
-                }
-            }
+                if (c is Behaviour b)
+                    Disable(b);
             StopRoutines(go);
             foreach (Transform child in go.transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf)
@@ -275,14 +280,8 @@ namespace UnityEngine
             if (callbacks)
             {
                 foreach (Component c in go.m_Components.ToArray())
-                {
-                    if (c is Behaviour b && b.m_EnableSent)
-                    {
-                        b.m_EnableSent = false;
-                        Send(b, "OnDisable");
-                    }
-                }
-                StopRoutines(go);
+                    if (c is Behaviour b)
+                        Disable(b);
                 foreach (Component c in go.m_Components.ToArray())
                     if (c is Behaviour b && b.m_Awoken && !b.m_Destroyed)
                         Send(b, "OnDestroy");
@@ -313,11 +312,7 @@ namespace UnityEngine
             }
             if (c is Behaviour b)
             {
-                if (b.m_EnableSent)
-                {
-                    b.m_EnableSent = false;
-                    Send(b, "OnDisable");
-                }
+                Disable(b);
                 if (b is MonoBehaviour mb)
                     mb.StopAllCoroutines();
                 if (b.m_Awoken)
