@@ -112,8 +112,7 @@ public class BattleTests
     [Fact]
     public void StartsSignsInAndEntersBattle()
     {
-        var server = new GameServer(8411, Path.Combine(AppContext.BaseDirectory, "coupons.txt"));
-        server.Start();
+        GameServer server = Play.Server(8411);
         CultureInfo ui = CultureInfo.CurrentUICulture, cc = CultureInfo.CurrentCulture;
         try
         {
@@ -237,33 +236,23 @@ public class BattleTests
     [Fact]
     public void BossClearGivesSoulsAndSubmits()
     {
-        var log = new List<string>();
-        var old = EngineHost.Log;
-        EngineHost.Log = s => { log.Add(s); old(s); };
-        try
-        {
-            ToStage(9);
-            Assert.True(Play.Find("Main/Hud/BossLimit").activeSelf);
-            Assert.Contains("Boss stage! Defeat the boss in time!", Play.Toasts());
-            Play.Frames(2);
-            Assert.StartsWith("07.", Play.Text("Main/Hud/BossLimit/Timer"));
-            Assert.InRange(Play.Find("Main/Hud/BossLimit/Bar").GetComponent<UIProgressBar>().value, 0.78f, 0.8f);
+        ToStage(9);
+        Assert.True(Play.Find("Main/Hud/BossLimit").activeSelf);
+        Assert.Contains("Boss stage! Defeat the boss in time!", Play.Toasts());
+        Play.Frames(2);
+        Assert.StartsWith("07.", Play.Text("Main/Hud/BossLimit/Timer"));
+        Assert.InRange(Play.Find("Main/Hud/BossLimit/Bar").GetComponent<UIProgressBar>().value, 0.78f, 0.8f);
 
-            KeepTapping(8, () => Play.User.MonsterIDX == 10);
-            Assert.False(Play.Find("Main/Hud/BossLimit").activeSelf);
-            Assert.Equal(5, Play.User.Soul);
-            Assert.Contains("Boss cleared!", Play.Toasts());
-            Assert.Contains("GooglePlayManager: score 10 submitted to LEADERBOARD_ID", log);
-            Assert.StartsWith("Lv.11 ", Play.Text(Name));
-            Play.Frames(0.6f);
-            Assert.Contains(All("GetPrice(Clone)"), p => p.GetComponent<GetPrice>().sprite.spriteName == "icon_soul" && p.GetComponent<GetPrice>().label.text == "+5");
-            Assert.Equal("5", Play.Text("Main/Hud/Soul"));
-            Play.NoErrors();
-        }
-        finally
-        {
-            EngineHost.Log = old;
-        }
+        List<string> log = Play.Logged(() => KeepTapping(8, () => Play.User.MonsterIDX == 10));
+        Assert.False(Play.Find("Main/Hud/BossLimit").activeSelf);
+        Assert.Equal(5, Play.User.Soul);
+        Assert.Contains("Boss cleared!", Play.Toasts());
+        Assert.Contains("GooglePlayManager: score 10 submitted to LEADERBOARD_ID", log);
+        Assert.StartsWith("Lv.11 ", Play.Text(Name));
+        Play.Frames(0.6f);
+        Assert.Contains(All("GetPrice(Clone)"), p => p.GetComponent<GetPrice>().sprite.spriteName == "icon_soul" && p.GetComponent<GetPrice>().label.text == "+5");
+        Assert.Equal("5", Play.Text("Main/Hud/Soul"));
+        Play.NoErrors();
     }
 
     [Fact]

@@ -16,20 +16,7 @@ public class MenuTests
 
     static GameServer Server()
     {
-        var server = new GameServer(8413, Path.Combine(AppContext.BaseDirectory, "coupons.txt"));
-        server.Start();
-        return server;
-    }
-
-    // Runs body with Debug.Log/OpenURL lines collected.
-    static List<string> Logged(Action body)
-    {
-        var lines = new List<string>();
-        Action<string> old = EngineHost.Log;
-        EngineHost.Log = s => { lines.Add(s); old(s); };
-        try { body(); }
-        finally { EngineHost.Log = old; }
-        return lines;
+        return Play.Server(8413);
     }
 
     static void Key(KeyCode key)
@@ -178,7 +165,7 @@ public class MenuTests
             Assert.Equal("ID : " + PlayerPrefs.GetString("UUID"), Play.Text(Pref + "ID"));
             Assert.True(PlayerPrefs.GetString("UUID").Length > 8);
 
-            List<string> log = Logged(() =>
+            List<string> log = Play.Logged(() =>
             {
                 Play.Tap(Pref + "SoundButton");
                 Assert.False(Play.Data.gameMain.audioLIstener.enabled);
@@ -283,7 +270,7 @@ public class MenuTests
         Assert.False(Active(b + "KoreanBanner1") || Active(b + "KoreanBanner2"));
         Assert.Equal("Close", Play.Text(b + "CloseButton/Label"));
         Assert.Equal("GameFont_US", Play.Find(b + "CloseButton/Label").GetComponent<UILabel>().trueTypeFont.name);
-        List<string> log = Logged(() =>
+        List<string> log = Play.Logged(() =>
         {
             Play.Tap(b + "EnglishBanner1");
             Play.Tap(b + "EnglishBanner2");
@@ -320,7 +307,7 @@ public class MenuTests
 
         Key(KeyCode.Escape);
         Play.Frames(0.5f);
-        List<string> log = Logged(() => Play.Tap("Main/PopupParent/ExitPopup(Clone)/OkButton"));
+        List<string> log = Play.Logged(() => Play.Tap("Main/PopupParent/ExitPopup(Clone)/OkButton"));
         Assert.Contains(log, l => l.Contains("signed out"));
         Assert.True(EngineHost.QuitRequested);
         Play.NoErrors();

@@ -1,6 +1,7 @@
 // Test helpers: every test starts a fresh world through the start's own setup and scene builders,
 // with a fixed Random seed and a fresh PlayerPrefs folder, and taps through the `tap` command's path.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -35,6 +36,25 @@ public static class Play
         Tap("Title/TouchButton");
         Frames(0.1f);
         return dataDir;
+    }
+
+    // The server stand-in, in process, with the coupon table copied beside the tests.
+    public static GameServer Server(int port)
+    {
+        var server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "coupons.txt"));
+        server.Start();
+        return server;
+    }
+
+    // Runs body with the Debug.Log/OpenURL lines collected.
+    public static List<string> Logged(Action body)
+    {
+        var lines = new List<string>();
+        Action<string> old = EngineHost.Log;
+        EngineHost.Log = s => { lines.Add(s); old(s); };
+        try { body(); }
+        finally { EngineHost.Log = old; }
+        return lines;
     }
 
     public static void Frames(float seconds)
