@@ -203,6 +203,7 @@ public class PreferencesPopup : PopupBase
     public void BGMButtonClick()
     {
         Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag = (Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag == true) ? false : true;
+        Unity_Singleton<HDSound.SoundManager>.GetInstance().bgmVolume = Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag;
 
         if (Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag)
         {

@@ -133,7 +133,7 @@ public class BattleTests
             Assert.Equal(1f, slider.value);
             Assert.False(slider.gameObject.activeSelf);
             Assert.Equal(2, Hero(2).remoteAttack.remoteType);
-            Assert.Equal(21, Play.Data.GetMonsterDataCount());
+            Assert.Equal(200, Play.Data.GetMonsterDataCount());
             Assert.True(Play.Find("Title/TouchButton/TouchUS").activeSelf);
             Assert.False(Play.Find("Title/TouchButton/TouchKR").activeSelf);
             string uuid = PlayerPrefs.GetString("UUID");

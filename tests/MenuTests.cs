@@ -314,7 +314,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void KoreanTexts()
+    public void KoreanAndTaiwaneseTexts()
     {
         CultureInfo ui = CultureInfo.CurrentUICulture, culture = CultureInfo.CurrentCulture;
         try
@@ -337,6 +337,20 @@ public class MenuTests
             Play.Frames(0.5f);
             Assert.Equal("환경 설정", Play.Text(Pref + "Title"));
             Assert.Equal("한국어", Play.Text(Pref + "LanguageButton/Label"));
+            Play.NoErrors();
+
+            CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("zh-TW");
+            CultureInfo.CurrentCulture.ClearCachedData();
+            Play.ToMain();
+            Play.Frames(1.1f);
+            Assert.Contains(Play.Text(name), new[] { "Lv.1 骷髏", "Lv.1 骷髏戰士" });
+            Assert.Equal("Arial", Play.Find(name).GetComponent<UILabel>().trueTypeFont.name);
+            Assert.Equal("關閉", Play.Text(b + "CloseButton/Label"));
+            Play.Tap("Main/Hud/OptionButton");
+            Play.Frames(0.5f);
+            Assert.Equal("設定", Play.Text(Pref + "Title"));
+            Play.Tap(Pref + "SaveDataButton");
+            Assert.Equal("敬請期待下次更新。", Play.Toasts().Last());
             Play.NoErrors();
         }
         finally
@@ -366,9 +380,9 @@ public class MenuTests
 
         var sound = HDSound.SoundManager.GetInstance();
         sound.sfxVolume = false;
-        sound.bgmVolume = false;
+        Play.Tap(Pref + "BGMButton");
         Assert.False(sound.sfxVolume || sound.bgmVolume);
-        sound.bgmVolume = true;
+        Play.Tap(Pref + "BGMButton");
         Assert.True(sound.bgmVolume);
         Assert.False(sound.sfxVolume);
 
