@@ -8,12 +8,11 @@ public class CrazyMode : ChildMain
 	private float time;
 	
 	/// <summary>
-	/// The starting count is HeroMax plus the number of opened heroes (OpenPrice 0). Update below
-	/// counts only the opened heroes.
+	/// The starting count is the number of opened heroes (OpenPrice 0), as Update below counts them.
 	/// </summary>
 	protected override void Initialize()
 	{
-		HeroCount = Unity_Singleton<DataManager>.GetInstance().GetUserInfo().HeroMax;
+		HeroCount = 0;
 		crazyModeDataFile = new CrazyModeDataFile();
 
 		for (int i = 0; i < Unity_Singleton<DataManager>.GetInstance().GetHeroDataCount(); i++)
@@ -39,8 +38,8 @@ public class CrazyMode : ChildMain
 			return;
 		}
 
-		// HeroCount is compared with HeroMax but then rebuilt from opened heroes, so whenever the
-		// two differ, this branch runs again every frame.
+		// Runs once each time HeroMax changes: the row follows the opened heroes, then HeroCount
+		// takes HeroMax so that the next frame compares equal.
 		if (HeroCount != Unity_Singleton<DataManager>.GetInstance().GetUserInfo().HeroMax)
 		{
 			HeroCount = 0;
@@ -54,9 +53,12 @@ public class CrazyMode : ChildMain
 			}
 
 			crazyModeData = crazyModeDataFile.FindData(HeroCount);
-			// CrazyModeBuff is called even if FindData returned null, and it reads crazyModeData
-			// without checking.
-			CrazyModeBuff();
+			HeroCount = Unity_Singleton<DataManager>.GetInstance().GetUserInfo().HeroMax;
+			// No row for this count leaves the heroes as they are.
+			if (crazyModeData != null)
+			{
+				CrazyModeBuff();
+			}
 			time = 0;
 		}
 		
@@ -123,19 +125,33 @@ public class CrazyMode : ChildMain
 	}
 	
 	/// <summary>
-	/// This loops until enough distinct opened heroes are boosted. It never ends if fewer eligible
-	/// heroes exist than RandomHeroCount.
+	/// This loops until enough distinct opened heroes are boosted, never more than there are
+	/// opened heroes without crazy mode.
 	/// </summary>
 	private void StartCrazyMode(int RandomHeroCount)
 	{
 		int createCount = 0;
+		int freeCount = 0;
+		for (int i = 0; i < Unity_Singleton<DataManager>.GetInstance().GetHeroDataCount(); i++)
+		{
+			var data = Unity_Singleton<DataManager>.GetInstance().GetHeroData(i);
+			if (data.OpenPrice == 0 && data.CrazyMode == null)
+			{
+				freeCount++;
+			}
+		}
+		if (RandomHeroCount > freeCount)
+		{
+			RandomHeroCount = freeCount;
+		}
+
 		if (RandomHeroCount > 0)
 		{
 			while (true)
 			{
-				// The int overload of Random.Range excludes its upper bound, so with the -1 the
-				// last hero index is never picked.
-				var data = Unity_Singleton<DataManager>.GetInstance().GetHeroData(Random.Range(0, Unity_Singleton<DataManager>.GetInstance().GetHeroDataCount() - 1));
+				// The int overload of Random.Range excludes its upper bound, so every hero index can
+				// be picked.
+				var data = Unity_Singleton<DataManager>.GetInstance().GetHeroData(Random.Range(0, Unity_Singleton<DataManager>.GetInstance().GetHeroDataCount()));
 				if (data.CrazyMode == null)
 				{
 					if (data.OpenPrice == 0)

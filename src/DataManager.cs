@@ -200,7 +200,7 @@ public class DataManager : Unity_Singleton<DataManager>
         {
             MonsterProperty MPData = m_MonsterPropertyFile.GetData(i);
 
-            int Index = UnityEngine.Random.Range(0, m_MonsterTypeFile.Length - 1);
+            int Index = UnityEngine.Random.Range(0, m_MonsterTypeFile.Length);
             MonsterType monstertype = m_MonsterTypeFile.GetData(Index);
             MonsterData Data = new MonsterData();
 
@@ -249,7 +249,7 @@ public class DataManager : Unity_Singleton<DataManager>
         {
             MonsterProperty MPData = m_MonsterPropertyFile.GetData(i);
 
-            int Index = UnityEngine.Random.Range(0, m_MonsterTypeFile.Length - 1);
+            int Index = UnityEngine.Random.Range(0, m_MonsterTypeFile.Length);
             MonsterType monstertype = m_MonsterTypeFile.GetData(Index);
             MonsterData Data = new MonsterData();
 

@@ -69,8 +69,8 @@ public class DecoBuff : ChildMain
 							}
 						}
 						
-						// If no hero is opened, cnt is 0 and this divides by zero.
-						herodemage = (herodemage / cnt) * deco.value;
+						// If no hero is opened, cnt is 0 and the shot does no damage.
+						herodemage = cnt > 0 ? (herodemage / cnt) * deco.value : 0;
 						EffectBase testEffect = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<EffectBase>(Decolist.Find(data => data.type == i).effect.gameObject);
 						testEffect.transform.parent = gameMain.EffectParent;
 						gameMain.MonsterAttack(herodemage, testEffect, Vector3.zero);

@@ -302,7 +302,7 @@ public class GameMain : MonoBehaviour {
             System.TimeSpan remaintmd = System.TimeSpan.FromSeconds(remaintime);
             // TimeSpan.Seconds drops whole minutes, so a limit above 59 seconds would show only
             // the remainder.
-            Timer.text = string.Format(TimeFormat, remaintmd.Seconds, remaintmd.Milliseconds);
+            Timer.text = string.Format(TimeFormat, remaintmd.Seconds, remaintmd.Milliseconds / 10);
             BossLimitProgressBar.value = 1 - (fTime / monster.monsterData.Property.LimiteTime);
 
             // On timeout the boss is killed without reward, which triggers MonsterDead and the

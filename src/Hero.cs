@@ -82,8 +82,8 @@ public class Hero : MonoBehaviour
             //목표 위치 도착 시 공격
             if (timeScale >= 1f)
             {
-                // Either the end of the animation or an animation event can deliver the hit. Melee
-                // clears both handlers on the first call, so the hit is applied once.
+                // Either the end of the animation or an animation event can deliver the hit. Attack
+                // clears both handlers on the first call, so the hit or missile comes once.
                 HeroAnimation.onEnd = Attack;
                 HeroAnimation.onEvent = Attack;
                 if (heroData.remoteAttack == null)
@@ -115,6 +115,8 @@ public class Hero : MonoBehaviour
             }
             else
             {
+                HeroAnimation.onEnd = null;
+                HeroAnimation.onEvent = null;
                 Missile missile = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<Missile>(missilePrefab.gameObject);
                 missile.transform.SetParent(transform.parent, false);
                 missile.transform.localPosition = transform.localPosition;
@@ -169,10 +171,10 @@ public class Hero : MonoBehaviour
         DecoData rescueBuff = DataManager.GetInstance().gameMain.decoBuff.GetDecoBuff(DecoType.Deco_EmergencyRescue);
         if (rescueBuff != null)
         {
-            // The rescue rate is a 0–1 fraction turned into a percent. Because Range(0,100) gives
-            // 0–99 and the test is <=, a rate of 0 still succeeds 1 time in 100.
+            // The rescue rate is a 0–1 fraction turned into a percent. Range(0,100) gives 0–99, so
+            // a rate of 0 never succeeds and 1 always does.
             int rescueRate = (int)(rescueBuff.rate * 100f);
-            if (UnityEngine.Random.Range(0, 100) <= rescueRate)
+            if (UnityEngine.Random.Range(0, 100) < rescueRate)
             {
                 DataManager.GetInstance().gameMain.CreateHero(heroData);
             }
@@ -220,6 +222,8 @@ public class UpgradeData
         Price = upgrade.Price;
         PriceAdd = upgrade.PriceAdd;
         Rate = upgrade.Rate;
+        RateAdd = upgrade.RateAdd;
+        MinimunRate = upgrade.MinimunRate;
 
         AddPrice = upgrade.AddPrice;
         AddPriceAdd = upgrade.AddPriceAdd;

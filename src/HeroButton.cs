@@ -37,12 +37,23 @@ public class HeroButton : MonoBehaviour
 
         this.heroData = heroData;
 
-        // Subscribes to GameMain events on every Initialize; calling it twice doubles the
-        // handlers.
+        // Subscribes to GameMain events once, however often Initialize runs; OnDestroy
+        // unsubscribes.
+        gameMain.HeroUpdate -= HeroUpdate;
         gameMain.HeroUpdate += HeroUpdate;
+        gameMain.buyHero -= BuyHero;
         gameMain.buyHero += BuyHero;
 
         Foreground.spriteName = heroData.HeroProfile;
+    }
+
+    void OnDestroy()
+    {
+        if (gameMain != null)
+        {
+            gameMain.HeroUpdate -= HeroUpdate;
+            gameMain.buyHero -= BuyHero;
+        }
     }
 
     void Start()

@@ -70,11 +70,14 @@ public class Monster : MonoBehaviour
     {
         MonsterAnimation.PlayAnimation(AnimationType.attack);
 
-        // Only this attack's handler is kept beside End, so each swing reports its end once.
+        // Only this attack's handler is kept beside End, and it removes itself on the first end, so
+        // each swing reports its end once. A monster that died meanwhile keeps dying.
         MonsterAnimation.onEnd = End;
         MonsterAnimation.onEnd += (animationType) =>
         {
-            MonsterAnimation.PlayAnimation(AnimationType.waiting, true);
+            MonsterAnimation.onEnd = End;
+            if (MonsterAnimation.CurrentAnimationType != AnimationType.dead)
+                MonsterAnimation.PlayAnimation(AnimationType.waiting, true);
             if (onEnd != null)
             {
                 onEnd(animationType);
@@ -124,7 +127,7 @@ public class Monster : MonoBehaviour
 
     void PlayWaiting()
     {
-        Vector2 tempScale = MonsterObject.transform.localScale;
+        Vector3 tempScale = MonsterObject.transform.localScale;
         tempScale.y = DefaultObjectSize.y + (MyGetRepeatValueCurrentTimeBase(Time.time * 0.5f) * 0.05f);
         MonsterObject.transform.localScale = tempScale;
     }

@@ -91,6 +91,19 @@ public class PreferencesPopup : PopupBase
             SoundOnLabel.SetActive(false);
         }
 
+        // BGM and push show their flags as well
+        bool bBGM = Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag;
+        BGMOnSprite.SetActive(bBGM);
+        BGMOnLabel.SetActive(bBGM);
+        BGMOffLabel.SetActive(!bBGM);
+        BGMOffSprite.SetActive(!bBGM);
+
+        bool bPush = Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag;
+        PushOnSprite.SetActive(bPush);
+        PushOnLabel.SetActive(bPush);
+        PushOffLabel.SetActive(!bPush);
+        PushOffSprite.SetActive(!bPush);
+
         // ids
         if (IDLabel != null)
         {

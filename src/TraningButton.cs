@@ -255,6 +255,9 @@ public class TraningButton : MonoBehaviour
         // The popup decides whether the bonus upgrade succeeds. The callback only adds the
         // percentage attack bonus and refreshes the slot.
         UpgradePopup upgradePopup = PopupManager.GetInstance().CreatePopup<UpgradePopup>(PopupType.UpgradePopup, PopupAddType.Overlap);
+        // No popup while another one is being set up.
+        if (upgradePopup == null)
+            return;
         upgradePopup.Initialize(heroData.HeroProfile, heroData.UpgradeInfo[(int)HeroUpgradeType.Bonus], heroData.RankKey, () =>
         {
             heroData.AddAttackRate(heroData.UpgradeInfo[(int)HeroUpgradeType.Bonus].AttackAdd);

@@ -81,7 +81,8 @@ public class UpgradePopup : PopupBase
         }
 
         // 성공 확률 설정
-        float fValue = upgradeData.Rate * 100.0f;
+        // Shows the rate the next roll uses: OkButtonClick clamps it up to MinimunRate.
+        float fValue = Mathf.Max(upgradeData.Rate, upgradeData.MinimunRate) * 100.0f;
         Rate.text = string.Format("{0}%", Mathf.Round(fValue));
 
         // 영웅 이미지 설정

@@ -134,6 +134,7 @@ public class BattleTests
             Assert.False(slider.gameObject.activeSelf);
             Assert.Equal(2, Hero(2).remoteAttack.remoteType);
             Assert.Equal(200, Play.Data.GetMonsterDataCount());
+            Assert.Contains(Enumerable.Range(0, 200), i => Play.Data.GetMonsterData(i).monsterType.MonsterName == "Monster_Name_2");
             Assert.True(Play.Find("Title/TouchButton/TouchUS").activeSelf);
             Assert.False(Play.Find("Title/TouchButton/TouchKR").activeSelf);
             string uuid = PlayerPrefs.GetString("UUID");
@@ -171,6 +172,18 @@ public class BattleTests
         ToStage(17);
         Assert.StartsWith("Lv.18 ", Play.Text(Name));
         Assert.Equal("100/100", Play.Text(HP));
+        // Each swing plays its attack and reports its end once.
+        Monster monster = Play.Find("Main/GamePanel/Monster(Clone)").GetComponent<Monster>();
+        Gm.MonsterAttackTime = 1000;
+        var ends = new List<AnimationType>();
+        for (int s = 0; s < 2; s++)
+        {
+            monster.Attack(ends.Add);
+            Assert.Equal(AnimationType.attack, monster.CurrentAnimation);
+            Play.Frames(1);
+        }
+        Assert.Equal(new[] { AnimationType.attack, AnimationType.attack }, ends);
+        Gm.MonsterAttackTime = 5;
         Open(1);
         Open(2);
 
@@ -230,6 +243,28 @@ public class BattleTests
         Assert.Equal("missile_stone", stone[0]);
         Assert.True((float)stone[1] > 150f, "the arc stops short: " + stone[1]);
         Assert.True((float)stone[2] > 10f);
+
+        // An animation event and the attack's end both deliver the shot: still one arrow.
+        Gm.MonsterAttackTime = 1000;
+        Play.Tap(Btn(1));
+        MiniAnimation archer = All("Hero(Clone)").Single().GetComponent<MiniAnimation>();
+        Spine.AnimationState state = archer.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state;
+        for (int f = 0; f < 200 && state.ToString() != "attack"; f++)
+            Play.Frames(1 / 30f);
+        archer.OnEvent(state, 0, null);
+        var arrows = new HashSet<GameObject>();
+        for (int f = 0; f < 60; f++)
+        {
+            arrows.UnionWith(All("Missile(Clone)"));
+            Play.Frames(1 / 30f);
+        }
+        Assert.Single(arrows);
+
+        // A swing cut short by death leaves the monster dying.
+        monster = Play.Find("Main/GamePanel/Monster(Clone)").GetComponent<Monster>();
+        monster.Attack(null);
+        monster.Dead();
+        Assert.Equal(AnimationType.dead, monster.CurrentAnimation);
         Play.NoErrors();
     }
 
@@ -359,6 +394,26 @@ public class BattleTests
         Assert.Equal(0, Hero(0).SelectCount);
         Assert.False(Play.Find(Btn(0) + "/Count").activeSelf);
         Assert.Equal("2", Play.Text(Btn(1) + "/Count"));
+
+        // HeroMax out of step with the opened heroes: the row is looked up once, and its timer runs.
+        Play.User.HeroMax++;
+        Play.Frames(1);
+        Assert.InRange((float)Field(crazy, "time"), 0.9f, 1.1f);
+        // More random heroes than opened ones: all opened go crazy, and the last hero can be picked.
+        row.SetData(3, 3, 5, 2, 10, 2, 0);
+        Play.User.HeroMax++;
+        Play.Frames(1 / 30f);
+        Assert.Equal(3, Enumerable.Range(0, 4).Count(i => Hero(i).CrazyMode == row));
+        var four = ((CrazyModeDataFile)Field(crazy, "crazyModeDataFile")).FindData(4);
+        four.SetData(4, 4, 4, 2, 10, 2, 0);
+        Open(3);
+        Play.Frames(1 / 30f);
+        Assert.Equal(4, Enumerable.Range(0, 4).Count(i => Hero(i).CrazyMode == four));
+        // A count with no row leaves the heroes as they are.
+        four.SetData(4, 99, 4, 2, 10, 2, 0);
+        Play.User.HeroMax++;
+        Play.Frames(0.1f);
+        Assert.Same(four, Hero(3).CrazyMode);
         Play.NoErrors();
     }
 

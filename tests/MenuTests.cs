@@ -186,6 +186,14 @@ public class MenuTests
             Assert.Contains(log, l => l.Contains("achievements screen"));
             Assert.Contains("OpenURL market://details?id=com.example.app", log);
 
+            // Opened again, music and push show off as they were left.
+            Play.Tap(Pref + "CloseButton");
+            Play.Frames(0.7f);
+            Play.Tap("Main/Hud/OptionButton");
+            Play.Frames(0.5f);
+            foreach (string b in new[] { "BGMButton", "PushButton" })
+                Assert.True(Active(Pref + b + "/OffSprite") && Active(Pref + b + "/OffLabel") && !Active(Pref + b + "/OnLabel"), b);
+
             foreach (string b in new[] { "SaveDataButton", "LoadDataButton", "LanguageButton" })
             {
                 Play.Tap(Pref + b);
@@ -449,6 +457,9 @@ public class MenuTests
         Assert.Equal(Vector3.one, Play.Find(Popup(PopupType.CouponPopup)).transform.localScale);
 
         Popups.CreatePopup(PopupType.ExitPopup, PopupAddType.Push);
+        // While the pushed popup is set up, the bonus upgrade opens nothing.
+        Play.Tap("Main/Tabs/TrainingTab");
+        Play.Tap("Main/Tabs/TrainingPage/TraningButton(Clone)/BonusUpgradeButton");
         Play.Frames(1);
         Assert.Equal(2, Popups.PopupOpenCount());
         Assert.Equal(Vector3.zero, Play.Find(Popup(PopupType.CouponPopup)).transform.localScale);
@@ -475,6 +486,13 @@ public class MenuTests
         Assert.Equal(new[] { "One", "Two" }, Play.Toasts());
         Play.Frames(2);
         Assert.Empty(Play.Toasts());
+
+        // A type with no prefab opens nothing and blocks no later popup.
+        Popups.loadPrefabs.RemoveAll(p => p.popupType == PopupType.ExitPopup);
+        Key(KeyCode.Escape);
+        Assert.Equal(0, Popups.PopupOpenCount());
+        Play.Tap("Main/Hud/OptionButton");
+        Assert.Equal(1, Popups.PopupOpenCount());
         Play.NoErrors();
     }
 

@@ -155,6 +155,8 @@ public class TabTests
         Assert.Equal(90, Play.User.UpgradeStone);
         Assert.Equal(800UL, Play.User.Gold);
         Play.Frames(3);
+        // The chance shown is the one the next roll uses: the minimum.
+        Assert.Equal("100%", Play.Text(Pop + "/Rate"));
 
         // A failed normal upgrade still spends the gold and raises the price.
         UpgradeData normal = Upgrade(0, HeroUpgradeType.Normal);

@@ -39,9 +39,10 @@ namespace DraleRia
         // For GCM call with Unity
         public void GCMInit()
         {
-            AndroidJavaObject unityActivity = new AndroidJavaObject(gcmClassName);
-
-            unityActivity.Call("registToken");
+            using (AndroidJavaObject unityActivity = new AndroidJavaObject(gcmClassName))
+            {
+                unityActivity.Call("registToken");
+            }
         }
 
         public void Start()

@@ -143,12 +143,11 @@ namespace HDPopup
             Unity_Singleton<PopupManager>.GetInstance().DeleteBackgroundAnimation();
 
             float time = 0;
-            // The timer adds fixedDeltaTime once per frame, not the real frame time, so the wait
-            // follows frame count; at 30 fps with a 0.02 step, a 0.3 s tween takes 15 frames, or
-            // about 0.5 s.
+            // The timer adds each frame's time, so the wait lasts the tween's duration at any frame
+            // rate.
             while (time < AnimationPlayTime())
             {
-                time += Time.fixedDeltaTime;
+                time += Time.deltaTime;
                 yield return null;
             }
 
@@ -162,7 +161,7 @@ namespace HDPopup
             float time = 0;
             while (time < AnimationPlayTime())
             {
-                time += Time.fixedDeltaTime;
+                time += Time.deltaTime;
                 yield return null;
             }
 
@@ -174,7 +173,7 @@ namespace HDPopup
             float time = 0;
             while (time < AnimationPlayTime())
             {
-                time += Time.fixedDeltaTime;
+                time += Time.deltaTime;
                 yield return null;
             }
 
@@ -195,7 +194,7 @@ namespace HDPopup
                     {
                         while (time < m_TweenPosition.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
                     }
@@ -205,7 +204,7 @@ namespace HDPopup
                     {
                         while (time < m_TweenPosition.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
 
@@ -216,7 +215,7 @@ namespace HDPopup
                     {
                         while (time < m_TweenScale.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
 
@@ -226,7 +225,7 @@ namespace HDPopup
                     {
                         while (time < m_TweenScale.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
 
@@ -237,7 +236,7 @@ namespace HDPopup
                     {
                         while (time < m_TweenPosition.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
 
@@ -246,9 +245,9 @@ namespace HDPopup
 
                 case PopupAnimationType.Toast:
                     {
-                        while (time < m_TweenScale.duration)
+                        while (time < m_TweenAlpha.duration)
                         {
-                            time += Time.fixedDeltaTime;
+                            time += Time.deltaTime;
                             yield return null; ;
                         }
 

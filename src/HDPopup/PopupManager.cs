@@ -71,7 +71,7 @@ namespace HDPopup
         public T CreatePopup<T>(PopupType type, PopupAddType AddType = PopupAddType.Overlap)
         {
             GameObject createPopup = CreatePopup(type, AddType);
-            return createPopup.GetComponent<T>();
+            return createPopup == null ? default(T) : createPopup.GetComponent<T>();
         }
 
         public GameObject CreatePopup(PopupType type, PopupAddType AddType = PopupAddType.Overlap)
@@ -80,15 +80,15 @@ namespace HDPopup
             if (PopupUseTouchImpossible == true)
                 return null;
             
-            PopupUseTouchImpossible = true;
             // 팝업 리스트를 검색하여 원하는 정보 얻기
-            if(PopupList.Count == 0)
-                StartCoroutine(BackgroundAction(true)); // 백그라운드 보이기
-
             PopupManager.PopupPrefabInfo info = loadPrefabs.Find((i) => (i.popupType == type));
 
             if (info == null)
                 return null;
+
+            PopupUseTouchImpossible = true;
+            if(PopupList.Count == 0)
+                StartCoroutine(BackgroundAction(true)); // 백그라운드 보이기
 
             GameObject createObject = Instantiate(Resources.Load(info.prefabPath), new Vector3(0, 0, 800), transform.rotation) as GameObject;  //프리팹 생성            
             createObject.GetComponent<PopupBase>().ePopupType = type;
@@ -270,6 +270,7 @@ namespace HDPopup
         {
             for (int i = 0; i < ToastPopupList.Count; i++)
                 GameObject.Destroy(ToastPopupList[i].gameObject);
+            ToastPopupList.Clear();
         }
 
         #endregion

@@ -65,7 +65,8 @@ namespace HDSound
         public void PlayBGM(BGMType bgmType)
         {
             BGMInfo info = BGMList.Find((i) => (i.bgmType == bgmType));
-            currentBGM = PlaySound(info.bgm, true);
+            if (info != null)
+                PlayBGM(info.bgm);
         }
 
         public AudioSource PlayBGM(AudioSource source)
@@ -78,7 +79,8 @@ namespace HDSound
 
         public void StopBGM()
         {
-            currentBGM.Stop();
+            if (currentBGM != null)
+                currentBGM.Stop();
         }
 
         #endregion
@@ -166,7 +168,7 @@ namespace HDSound
                     float volumeRate = Mathf.Max(0, 1 - (timer / fadeOutTime));
                     oldSound.volume = origianlVolume * volumeRate;
                 }
-                if (newSound == null)
+                if (newSound != null)
                 {
                     oldSound.Stop();
                 }

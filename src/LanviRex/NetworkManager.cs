@@ -64,12 +64,13 @@ namespace LanviRex
                 yield return null;
             }
 
+            // An unfinished request has no text or error to read: it fails as an offline one does.
             if (failed)
             {
                 sendWWW.Dispose();
                 if (baseData != null)
                 {
-                    baseData.Receive(-1, sendWWW.text, sendWWW.error);
+                    baseData.Receive(-1, string.Empty, string.Empty);
                 }
                 yield break;
             }
@@ -88,6 +89,7 @@ namespace LanviRex
                     baseData.Receive(-1, sendWWW.text, sendWWW.error);
                 }
             }
+            sendWWW.Dispose();
         }
         #endregion
 
@@ -99,8 +101,8 @@ namespace LanviRex
         }
 
         /// <summary>
-        /// Fire-and-forget GET with no callback; the result is discarded, and a request is only
-        /// disposed after 5 seconds.
+        /// Fire-and-forget GET with no callback; the result is discarded, and the request is disposed
+        /// when it completes or after 5 seconds.
         /// </summary>
         IEnumerator SendDirectPacket(string URL)
         {
@@ -118,7 +120,7 @@ namespace LanviRex
                 yield return null;
             }
 
-            if (failed)
+            if (failed || sendWWW.isDone)
             {
                 sendWWW.Dispose();
 

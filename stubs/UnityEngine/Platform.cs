@@ -341,7 +341,7 @@ namespace UnityEngine
     }
 
     // No Java side here: calls are accepted and logged.
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly string m_ClassName;
 
@@ -353,6 +353,10 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             EngineHost.Log?.Invoke("AndroidJavaObject " + m_ClassName + "." + methodName + "(" + string.Join(", ", args) + ")");
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
