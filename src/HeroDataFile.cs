@@ -35,11 +35,11 @@ public class HeroDataFile : HDDataFile
 		int Idx = reader.getInt();
 		string Name = reader.getString();
 		// The prefab column is stored without its folder, which is added here.
-		string pAnimName = string.Format("Prefab/Unit/Hero/{0}", reader.getString());
-		string sAnimName = reader.getString();
-		string pImageName = reader.getString();
-		string effectName = reader.getString();
-		int NeedBaseATK = reader.getInt();
+		string heroPrefab = string.Format("Prefab/Unit/Hero/{0}", reader.getString());
+		string heroSkin = reader.getString();
+		string attackEffect = reader.getString();
+		string hitEffect = reader.getString();
+		int attack = reader.getInt();
 		UpgradeData upgradeData = null;
 		// Each upgrade type reads the same seven-column block, in enum order.
 		for (HeroUpgradeType i = HeroUpgradeType.NormalUpgrade; i < HeroUpgradeType.Max; ++i)
@@ -66,21 +66,21 @@ public class HeroDataFile : HDDataFile
 			upgradeData.AddPrice = reader.getInt();
 			upgradeData.AddPriceAdd = reader.getInt();
 		}
-		float remoteRate = reader.getInt() / 1000f / 100f;
-		float itemRate = reader.getInt() / 1000f / 100f;
+		float criticalRate = reader.getInt() / 1000f / 100f;
+		float criticalPercent = reader.getInt() / 1000f / 100f;
 		// Milliseconds converted to seconds. For example, 1500 becomes 1.5.
-		float AttackSpeed = reader.getInt() / 1000f;
-		float RealAttackSpeed = reader.getInt();
+		float moveSpeed = reader.getInt() / 1000f;
+		float buildSpeed = reader.getInt();
 		data.NeedPrevLevelCondition = reader.getInt();
-		int NeedPrevLevel = reader.getInt();
-		float levelUpRate = reader.getInt() / 1000f / 100f;
-		string RankName = reader.getString();
-		int AttackType = reader.getInt();
-		int BuffType = reader.getInt();
+		int openPrice = reader.getInt();
+		float scale = reader.getInt() / 1000f / 100f;
+		string heroProfile = reader.getString();
+		int remoteAttackIdx = reader.getInt();
+		int attackDistance = reader.getInt();
 		data.RankKey = reader.getString();
-		data.SetAttackData(AttackType, NeedBaseATK, remoteRate, itemRate, BuffType);
-		data.SetBaseData(Idx, Name, pAnimName, sAnimName, RankName);
-		data.SetEtcData(NeedPrevLevel, AttackSpeed, RealAttackSpeed, levelUpRate, pImageName, effectName);
+		data.SetAttackData(remoteAttackIdx, attack, criticalRate, criticalPercent, attackDistance);
+		data.SetBaseData(Idx, Name, heroPrefab, heroSkin, heroProfile);
+		data.SetEtcData(openPrice, moveSpeed, buildSpeed, scale, attackEffect, hitEffect);
 		m_data.Add(data);
 	}
 }
