@@ -27,25 +27,25 @@ public class BannerPopup: PopupBase
 
         SetAppearAnimationType(PopupAnimationType.Scale2);
 
-        bool tmpKR = false;
+        bool isKorean = false;
 
         // The country string takes priority over the CountryCode enum, matching the rule used when
         // registering the push token.
         if (!string.IsNullOrEmpty(Unity_Singleton<DataManager>.GetInstance().mCountryCodeString))
         {
-            tmpKR = Unity_Singleton<DataManager>.GetInstance().mCountryCodeString.Equals("KR");
+            isKorean = Unity_Singleton<DataManager>.GetInstance().mCountryCodeString.Equals("KR");
         }
         else
         {
-            tmpKR = Unity_Singleton<DataManager>.GetInstance().CountryCode == HDCountryCode.KR;
+            isKorean = Unity_Singleton<DataManager>.GetInstance().CountryCode == HDCountryCode.KR;
         }
 
         // Exactly one language set stays active: Korean content for KR, English content for every
         // other country.
         for (int i = 0; i < 2; i++)
         {
-            Korean[i].SetActive(tmpKR);
-            English[i].SetActive(!tmpKR);
+            Korean[i].SetActive(isKorean);
+            English[i].SetActive(!isKorean);
         }
     }
 

@@ -71,9 +71,9 @@ public class DecoBuff : ChildMain
 						
 						// If no hero is opened, cnt is 0 and the shot does no damage.
 						herodemage = cnt > 0 ? (herodemage / cnt) * deco.value : 0;
-						EffectBase testEffect = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<EffectBase>(Decolist.Find(data => data.type == i).effect.gameObject);
-						testEffect.transform.parent = gameMain.EffectParent;
-						gameMain.MonsterAttack(herodemage, testEffect, Vector3.zero);
+						EffectBase turretEffect = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<EffectBase>(Decolist.Find(data => data.type == i).effect.gameObject);
+						turretEffect.transform.parent = gameMain.EffectParent;
+						gameMain.MonsterAttack(herodemage, turretEffect, Vector3.zero);
 
 						deco.currentTime = 0;
 					}

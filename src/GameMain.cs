@@ -145,7 +145,7 @@ public class GameMain : MonoBehaviour {
         GAv4.StartSession();
 
         // Delays the banner popup by about one second so it opens after the scene has settled.
-        StartCoroutine(CreateBanangerPopupCo());
+        StartCoroutine(CreateBannerPopupCo());
 	}
 	
 	private void CreateMonster()
@@ -212,7 +212,7 @@ public class GameMain : MonoBehaviour {
         }
     }
 
-    IEnumerator CreateBanangerPopupCo()
+    IEnumerator CreateBannerPopupCo()
     {
         float waitTime = 0f;
 

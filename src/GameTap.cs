@@ -53,53 +53,53 @@ public class GameTap : MonoBehaviour
         // values.
         for (int i = 0; i < DataManager.GetInstance().GetHeroDataCount(); i++)
         {
-            HeroButton Temp = AssetsManager.GetInstance().Load<HeroButton>(PrefabPath);
+            HeroButton button = AssetsManager.GetInstance().Load<HeroButton>(PrefabPath);
             HeroData Data = DataManager.GetInstance().GetHeroData(i);
 
-            ButtonList.Add(Data.Index, Temp);
+            ButtonList.Add(Data.Index, button);
 
-            Temp.transform.localPosition = Vector3.zero;
-            Temp.transform.localRotation = Quaternion.identity;
-            Temp.transform.localScale = Vector3.one;
+            button.transform.localPosition = Vector3.zero;
+            button.transform.localRotation = Quaternion.identity;
+            button.transform.localScale = Vector3.one;
 
-            Temp.Initialize(Data);
-            Temp.transform.SetParent(transform, false);
+            button.Initialize(Data);
+            button.transform.SetParent(transform, false);
         }
     }
     void LoadTraningButton()
     {
         for (int i = 0; i < DataManager.GetInstance().GetHeroDataCount(); i++)
         {
-            TraningButton Temp = AssetsManager.GetInstance().Load<TraningButton>(PrefabPath);
+            TraningButton button = AssetsManager.GetInstance().Load<TraningButton>(PrefabPath);
             HeroData Data = DataManager.GetInstance().GetHeroData(i);
 
-            Temp.Initialize(Data);
-            Temp.transform.SetParent(transform, false);
+            button.Initialize(Data);
+            button.transform.SetParent(transform, false);
 
             // Training buttons are also registered globally so other code can reach them.
-            DataManager.GetInstance().TraningButtonList.Add(Temp);
+            DataManager.GetInstance().TraningButtonList.Add(button);
         }
     }
     void LoadItemButton()
     {
         for (int i = 0; i < DataManager.GetInstance().GetItemDataCount(); i++)
         {
-            ItemButton Temp = AssetsManager.GetInstance().Load<ItemButton>(PrefabPath);
+            ItemButton button = AssetsManager.GetInstance().Load<ItemButton>(PrefabPath);
             ItemData Data = DataManager.GetInstance().GetItemData(i);
 
-            Temp.Initialize(Data);
-            Temp.transform.SetParent(transform, false);
+            button.Initialize(Data);
+            button.transform.SetParent(transform, false);
         }
     }
     void LoadShopButton()
     {
         for (int i = 0; i < DataManager.GetInstance().GetShopDataCount(); i++)
         {
-            ShopButton Temp = AssetsManager.GetInstance().Load<ShopButton>(PrefabPath);
+            ShopButton button = AssetsManager.GetInstance().Load<ShopButton>(PrefabPath);
             ShopData Data = DataManager.GetInstance().GetShopData(i);
 
-            Temp.Initialize(Data);
-            Temp.transform.SetParent(transform, false);
+            button.Initialize(Data);
+            button.transform.SetParent(transform, false);
         }
     }
 
@@ -109,9 +109,9 @@ public class GameTap : MonoBehaviour
         // must have that many entries.
         for (HDDefine.DecoType i = HDDefine.DecoType.Deco_HeroCopy; (int)i < 10; i++)
         {
-            DecoButton Temp = AssetsManager.GetInstance().Load<DecoButton>(PrefabPath);
-            Temp.Initialize(i, DataManager.GetInstance().GetUserInfo().DecoLevel[(int)i]);
-            Temp.transform.SetParent(transform, false);
+            DecoButton button = AssetsManager.GetInstance().Load<DecoButton>(PrefabPath);
+            button.Initialize(i, DataManager.GetInstance().GetUserInfo().DecoLevel[(int)i]);
+            button.transform.SetParent(transform, false);
         }
     }
 

@@ -35,10 +35,10 @@ public class Monster : MonoBehaviour
         MonsterAnimation = GetComponent<MiniAnimation>();
 
         //스켈레톤 애니메이션 오브젝트 생성
-        GameObject gameObject = Unity_Singleton<AssetsManager>.GetInstance().Load<Spine.Unity.SkeletonAnimation>(monsterData.monsterType.MonsterPrefab).gameObject;
+        GameObject animationObject = Unity_Singleton<AssetsManager>.GetInstance().Load<Spine.Unity.SkeletonAnimation>(monsterData.monsterType.MonsterPrefab).gameObject;
         //스켈레톤 애니메이션설정 및 스킨
-        MonsterAnimation.Initialize(gameObject, monsterData.monsterType.MonsterSkin);
-        MonsterObject = gameObject;
+        MonsterAnimation.Initialize(animationObject, monsterData.monsterType.MonsterSkin);
+        MonsterObject = animationObject;
         //스케일 조정
         MonsterObject.transform.localScale = (MonsterObject.transform.localScale) * monsterData.monsterType.Scale;
 

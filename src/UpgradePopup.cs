@@ -164,14 +164,14 @@ public class UpgradePopup : PopupBase
         else
         {
             // Rechecks each currency separately to pick which shortage message to show.
-            bool b1 = Util.PriceCheck(PriceType.UpgradeStone, upgradeData.Price);
-            bool b2 = Util.PriceCheck(PriceType.Gold, upgradeData.AddPrice);
+            bool enoughStone = Util.PriceCheck(PriceType.UpgradeStone, upgradeData.Price);
+            bool enoughGold = Util.PriceCheck(PriceType.Gold, upgradeData.AddPrice);
 
-            if (!b1 && !b2)
+            if (!enoughStone && !enoughGold)
             {
                 Unity_Singleton<PopupManager>.GetInstance().CreateToast(Unity_Singleton<TextManager>.GetInstance().GetText("LessText1"));
             }
-            else if(!b1)
+            else if(!enoughStone)
             {
                 Unity_Singleton<PopupManager>.GetInstance().CreateToast(Unity_Singleton<TextManager>.GetInstance().GetText("LessText2"));
             }

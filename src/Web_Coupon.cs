@@ -80,7 +80,7 @@ public class Web_Coupon : NetworkBase
         // ignored without feedback.
         if (result == 1)
         {
-            StringBuilder nSb = new StringBuilder();
+            StringBuilder rewardText = new StringBuilder();
 
             // Every reward key is optional and defaults to 0, and only values above 0 are granted
             // and listed.
@@ -127,8 +127,8 @@ public class Web_Coupon : NetworkBase
                 // wraps; for example 3000000000 becomes -1294967296.
                 Unity_Singleton<DataManager>.GetInstance().PlusPrice(HDDefine.PriceType.Gold, (int)getGold);
 
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GoldText"), getGold));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GoldText"), getGold));
+                rewardText.Append("\n");
             }
 
             //젬 보상
@@ -136,8 +136,8 @@ public class Web_Coupon : NetworkBase
             {
                 Unity_Singleton<DataManager>.GetInstance().PlusPrice(HDDefine.PriceType.Soul, getSoulStone);
 
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GemText"), getSoulStone));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GemText"), getSoulStone));
+                rewardText.Append("\n");
             }
 
             //강화석
@@ -145,8 +145,8 @@ public class Web_Coupon : NetworkBase
             {
                 Unity_Singleton<DataManager>.GetInstance().PlusPrice(HDDefine.PriceType.UpgradeStone, getUpgradeStone);
 
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_UpgradeStoneText"), getUpgradeStone));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_UpgradeStoneText"), getUpgradeStone));
+                rewardText.Append("\n");
             }
 
             //강화석 획득량 증가 버프
@@ -154,8 +154,8 @@ public class Web_Coupon : NetworkBase
             {
                 Unity_Singleton<DataManager>.GetInstance().publicBuff.AddBuff(HDDefine.BuffType.Buff_GetUpgradeStone, getBuffUpStone);
 
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffUpStoneText"), getBuffUpStone));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffUpStoneText"), getBuffUpStone));
+                rewardText.Append("\n");
             }
 
             //골드 획득량 증가 버프
@@ -163,26 +163,26 @@ public class Web_Coupon : NetworkBase
             {
                 Unity_Singleton<DataManager>.GetInstance().publicBuff.AddBuff(HDDefine.BuffType.Buff_GetGold, getBuffGold);
 
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffGoldText"), getBuffGold));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffGoldText"), getBuffGold));
+                rewardText.Append("\n");
             }
 
             //2배 데미지 증가 버프
             if (getBuffTouch2x > 0)
             {
                 Unity_Singleton<DataManager>.GetInstance().publicBuff.AddBuff(HDDefine.BuffType.Buff_AddDemage, getBuffTouch2x);
-                nSb.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffTouch2xText"), getBuffTouch2x));
-                nSb.Append("\n");
+                rewardText.Append(string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_BuffTouch2xText"), getBuffTouch2x));
+                rewardText.Append("\n");
             }
             // The blank line separates the reward list from the closing line, so with no rewards
             // the popup shows only that closing text.
-            nSb.Append("\n");
-            nSb.Append(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GetText"));
+            rewardText.Append("\n");
+            rewardText.Append(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("Coupon_GetText"));
 
             // The result popup is created before its label is set, and the user info is refreshed
             // after the currency and buff changes are applied.
             UnityEngine.GameObject popup = Unity_Singleton<HDPopup.PopupManager>.GetInstance().CreatePopup(HDDefine.PopupType.CouponTextPopup, HDDefine.PopupAddType.Overlap);
-			popup.GetComponent<CouponTextPopup>().TextLabel.text = nSb.ToString();
+			popup.GetComponent<CouponTextPopup>().TextLabel.text = rewardText.ToString();
 
             Unity_Singleton<DataManager>.GetInstance().gameMain.RefreshUserInfo();
 		}
