@@ -90,10 +90,9 @@ public class BannerPopup: PopupBase
         url += "}&osType={and}&label=bigbanner_herostores";
 
 
-        NetworkManager networkManager = Unity_Singleton<NetworkManager>.GetInstance();
         // The logging request is only started here, and the store page opens without waiting for
         // it to finish.
-        networkManager.Web_DirectRequest(url);
+        Unity_Singleton<NetworkManager>.GetInstance().Web_DirectRequest(url);
 
         Application.OpenURL("market://details?id=com.example.herostores");
     }
@@ -107,8 +106,7 @@ public class BannerPopup: PopupBase
 
         url += "}&osType={and}&label=bigbanner_heroassassin";
 
-        NetworkManager networkManager = Unity_Singleton<NetworkManager>.GetInstance();
-        networkManager.Web_DirectRequest(url);
+        Unity_Singleton<NetworkManager>.GetInstance().Web_DirectRequest(url);
 
         Application.OpenURL("market://details?id=com.example.heroassassin");
     }

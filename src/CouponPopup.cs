@@ -61,11 +61,9 @@ public class CouponPopup : PopupBase
     {
         // The label text is sent in upper case, which makes codes case-insensitive from the user's
         // side.
-        string tmpString = CouponLabel.text.ToUpper();
-
         // A null callback is passed, so all results are handled inside Web_Coupon.Receive.
         Web_Coupon web_Coupon = new Web_Coupon(null);
-        web_Coupon.couponText = tmpString;
+        web_Coupon.couponText = CouponLabel.text.ToUpper();
         
         Unity_Singleton<NetworkManager>.GetInstance().Web_Request(web_Coupon, false);
     }

@@ -212,19 +212,19 @@ public class DataManager : Unity_Singleton<DataManager>
         //Item
         for(int i =0; i<m_ItemFile.Length; i++)
         {
-            ItemData Data = m_ItemFile.GetData(i);
+            m_ItemFile.GetData(i);
         }
 
         //shop
         for (int i = 0; i < m_ShopFile.Length; i++)
         {
-           ShopData data = m_ShopFile.GetData(i);
+            m_ShopFile.GetData(i);
         }
 
         //deco
         for( int i=0; i<m_decoDataFile.Length; i++)
         {
-            DecoData data = m_decoDataFile.GetData(i);
+            m_decoDataFile.GetData(i);
         }
 
         // This must come after the hero linking above, because reading the save replays each
@@ -292,7 +292,7 @@ public class DataManager : Unity_Singleton<DataManager>
     {
         for (int i = 0; i < m_ItemFile.Length; i++)
         {
-            ItemData data = m_ItemFile.GetData(i);
+            m_ItemFile.GetData(i);
 
             if (oneFrame != null)
                 oneFrame();
@@ -318,7 +318,7 @@ public class DataManager : Unity_Singleton<DataManager>
     {
         for (int i = 0; i < m_decoDataFile.Length; i++)
         {
-            DecoData data = m_decoDataFile.GetData(i);
+            m_decoDataFile.GetData(i);
 
             if (oneFrame != null)
                 oneFrame();
@@ -361,7 +361,7 @@ public class DataManager : Unity_Singleton<DataManager>
     {
         for (int i = 0; i < m_ShopFile.Length; i++)
         {
-            ShopData data = m_ShopFile.GetData(i);
+            m_ShopFile.GetData(i);
 
             if (oneFrame != null)
                 oneFrame();
@@ -504,7 +504,7 @@ public class DataManager : Unity_Singleton<DataManager>
                         }
 
                         // True means the hero is already opened, which is recorded as OpenPrice 0.
-                        datafilewriter.Write(data.OpenPrice == 0 ? true : false);
+                        datafilewriter.Write(data.OpenPrice == 0);
                     }
 
                     // Play time is truncated to a whole number, and the fraction is lost on every
@@ -530,8 +530,7 @@ public class DataManager : Unity_Singleton<DataManager>
                     //sound
                     datafilewriter.Write(m_bSoundFlag);
 
-                    byte[] getbyte = new byte[(int)datafilemem.Length];
-                    getbyte = datafilemem.ToArray();
+                    byte[] getbyte = datafilemem.ToArray();
 
                     HDUtil.instance.EncryptFile(getbyte);
                 }
@@ -622,7 +621,7 @@ public class DataManager : Unity_Singleton<DataManager>
                         }
                     }
 
-                    mTotalPlayTime = (float)datafilereader.ReadInt32();
+                    mTotalPlayTime = datafilereader.ReadInt32();
 
                     //buff
                     int BuffCount = datafilereader.ReadInt32();

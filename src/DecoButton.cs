@@ -78,7 +78,7 @@ public class DecoButton : MonoBehaviour
         }
         else
         {
-            Level.gameObject.SetActive(true); ;
+            Level.gameObject.SetActive(true);
             Level.text = string.Format("+{0}", level);
             BuyDecoButton.gameObject.SetActive(false);
             // A missing next-level row is what marks max level.
@@ -148,7 +148,7 @@ public class DecoButton : MonoBehaviour
         // Shrinks the sprite to 130 high while keeping its aspect, e.g. 200x260 becomes 100x130.
         if (Image.height > 130)
         {
-            float fAdjust = (float)130 / Image.height;
+            float fAdjust = 130f / Image.height;
 
             Image.width = (int)(Image.width * fAdjust);
             Image.height = (int)(Image.height * fAdjust);

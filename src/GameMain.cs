@@ -58,7 +58,7 @@ public class GameMain : MonoBehaviour {
     float m_fResolutionRatio = 9f / 16f;
 
     // 좌 우 여벽이 다를 경우에 한해서 비율수정
-    float FixedRatio = (float)Screen.width / (float)Screen.height / (9f / 16f);
+    float FixedRatio = (float)Screen.width / Screen.height / (9f / 16f);
 
     
     public List<Hero> heroList { get; private set; }
@@ -116,7 +116,7 @@ public class GameMain : MonoBehaviour {
 	{
 	    // Recomputed here because the field initialiser may run before the final screen size is
 	    // set.
-	    FixedRatio = (float)Screen.width / (float)Screen.height / (9f / 16f);
+	    FixedRatio = (float)Screen.width / Screen.height / (9f / 16f);
         
         // Back 해상도 비율
         setScale(BackgroundObject, new Vector3(0.202f, 0.202f, 0));
@@ -205,10 +205,8 @@ public class GameMain : MonoBehaviour {
             SaveData();
 
             // GA
-            GoogleAnalyticsV4 analytics = GAv4;
-
             // The counter rises once per save so each heartbeat event carries a distinct value.
-            analytics.LogEvent("signal", "heartbeat", "c", heartbeatcount++);
+            GAv4.LogEvent("signal", "heartbeat", "c", heartbeatcount++);
         }
     }
 

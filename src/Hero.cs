@@ -499,8 +499,8 @@ public class MiniAnimation : MonoBehaviour
         //초기화
         CurrentAnimationType = AnimationType.None;
 
-        animation.state.Start += new Spine.AnimationState.StartEndDelegate(OnStart);
-        animation.state.End += new Spine.AnimationState.StartEndDelegate(OnEnd);
+        animation.state.Start += OnStart;
+        animation.state.End += OnEnd;
     }
 
     /// <summary>
@@ -575,7 +575,7 @@ public class MiniAnimation : MonoBehaviour
         {
             CurrentTrack = animation.state.SetAnimation(0, animationType.ToString(), loop);
             CurrentTrack.TimeScale = Speed;
-            CurrentTrack.Event += new Spine.AnimationState.EventDelegate(OnEvent);
+            CurrentTrack.Event += OnEvent;
         }
         yield return null;
     }
@@ -584,6 +584,6 @@ public class MiniAnimation : MonoBehaviour
     private AnimationType ParseAnimationType(string state)
     {
         // Enum.Parse throws if the string does not match an AnimationType name exactly.
-        return (AnimationType)System.Enum.Parse(CurrentAnimationType.GetType(), state.ToString());
+        return (AnimationType)System.Enum.Parse(CurrentAnimationType.GetType(), state);
     }
 }

@@ -82,7 +82,7 @@ public class HeroButton : MonoBehaviour
         {
             fTime += Time.deltaTime;
             // Fill runs from 1 down to 0 over BuildSpeed seconds, e.g. 1.5 s of 3 leaves 0.5.
-            CoolTime.fillAmount = 1 - (fTime / (float)heroData.BuildSpeed);
+            CoolTime.fillAmount = 1 - (fTime / heroData.BuildSpeed);
 
             if (CoolTime.fillAmount <= 0)
             {

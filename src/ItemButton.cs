@@ -52,8 +52,6 @@ public class ItemButton : MonoBehaviour
         {
             if (Util.PriceCheck(HDDefine.PriceType.Soul, itemData.ItemPrice))
             {
-                GameMain gameMani = DataManager.GetInstance().gameMain;
-
                 DataManager.GetInstance().MinusPrice(HDDefine.PriceType.Soul, itemData.ItemPrice);
 
                 // Type -1 grants gold instead of a buff; other types cast straight to BuffType.
@@ -62,7 +60,7 @@ public class ItemButton : MonoBehaviour
                 else
                     DataManager.GetInstance().PlusPrice(HDDefine.PriceType.Gold, itemData.Value);
 
-                gameMani.RefreshUserInfo();
+                DataManager.GetInstance().gameMain.RefreshUserInfo();
                 DataManager.GetInstance().SaveDataFile();
             }
             else

@@ -40,7 +40,7 @@ public class Monster : MonoBehaviour
         MonsterAnimation.Initialize(animationObject, monsterData.monsterType.MonsterSkin);
         MonsterObject = animationObject;
         //스케일 조정
-        MonsterObject.transform.localScale = (MonsterObject.transform.localScale) * monsterData.monsterType.Scale;
+        MonsterObject.transform.localScale = MonsterObject.transform.localScale * monsterData.monsterType.Scale;
 
         // The x scale is negated, but only y is read later, as the base for the bob.
         DefaultObjectSize = new Vector3(-MonsterObject.transform.localScale.x, MonsterObject.transform.localScale.y, MonsterObject.transform.localScale.z);
@@ -165,7 +165,6 @@ public class Monster : MonoBehaviour
         {
             percent = ShakeTime / EndTime;
 
-            float upDown = percent * degree;
             trans.localRotation = Quaternion.Euler(0, trans.eulerAngles.y, degree);
             // z scale is forced to 1 and restored to DefaultSize at the end.
             trans.localScale = new Vector3(DefaultSize.x + (percent * SizeUp.x), DefaultSize.y + (percent * SizeUp.y), 1);

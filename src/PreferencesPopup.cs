@@ -215,7 +215,7 @@ public class PreferencesPopup : PopupBase
     /// </summary>
     public void BGMButtonClick()
     {
-        Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag = (Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag == true) ? false : true;
+        Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag = !Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag;
         Unity_Singleton<HDSound.SoundManager>.GetInstance().bgmVolume = Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag;
 
         if (Unity_Singleton<DataManager>.GetInstance().m_bBGMFlag)
@@ -241,7 +241,7 @@ public class PreferencesPopup : PopupBase
     /// </summary>
     public void SoundButtonClick()
     {
-        Unity_Singleton<DataManager>.GetInstance().m_bSoundFlag = (Unity_Singleton<DataManager>.GetInstance().m_bSoundFlag == true) ? false : true;
+        Unity_Singleton<DataManager>.GetInstance().m_bSoundFlag = !Unity_Singleton<DataManager>.GetInstance().m_bSoundFlag;
 
         if (Unity_Singleton<DataManager>.GetInstance().m_bSoundFlag)
         {
@@ -273,7 +273,7 @@ public class PreferencesPopup : PopupBase
     /// </summary>
     public void NotiButtonClick()
     {
-        Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag = (Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag == true) ? false : true;
+        Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag = !Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag;
 
         if (Unity_Singleton<DataManager>.GetInstance().m_bPushNotificationFlag)
         {

@@ -111,7 +111,7 @@ public class TitleScript : MonoBehaviour {
         {
             if (Input.GetKeyUp(KeyCode.Escape))
             {
-                bool bOverlapCheck = Unity_Singleton<PopupManager>.GetInstance().AndroidBackKeyPopupCheck();
+                Unity_Singleton<PopupManager>.GetInstance().AndroidBackKeyPopupCheck();
             }
         }
     }

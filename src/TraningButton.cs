@@ -220,7 +220,6 @@ public class TraningButton : MonoBehaviour
     {
         if (Util.PriceCheck(PriceType.Gold, heroData.UpgradeInfo[(int)HeroUpgradeType.Normal].Price))
         {
-            GameMain gm = DataManager.GetInstance().gameMain;
             // The gold is spent and the price goes up even when the chance roll below fails.
             DataManager.GetInstance().MinusPrice(PriceType.Gold, heroData.UpgradeInfo[(int)HeroUpgradeType.Normal].Price);
 

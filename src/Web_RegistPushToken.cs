@@ -127,7 +127,7 @@ public class Web_RegistPushToken : NetworkBase
             {
                 // PlayerPrefs is rewritten only when the returned uuid differs from the stored one
                 // or none is stored, and Save flushes it straight away.
-                if (string.IsNullOrEmpty(Unity_Singleton<DataManager>.GetInstance().UniqueID) || !(Unity_Singleton<DataManager>.GetInstance().UniqueID).Equals(data["uuid"].ToString()))
+                if (string.IsNullOrEmpty(Unity_Singleton<DataManager>.GetInstance().UniqueID) || !Unity_Singleton<DataManager>.GetInstance().UniqueID.Equals(data["uuid"].ToString()))
                 {
                     Unity_Singleton<DataManager>.GetInstance().UniqueID = data["uuid"].ToString();
                     PlayerPrefs.DeleteKey("UUID");

@@ -195,7 +195,7 @@ namespace HDPopup
                         while (time < m_TweenPosition.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
                     }
                     break;
@@ -205,7 +205,7 @@ namespace HDPopup
                         while (time < m_TweenPosition.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
 
                     }
@@ -216,7 +216,7 @@ namespace HDPopup
                         while (time < m_TweenScale.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
 
                     }
@@ -226,7 +226,7 @@ namespace HDPopup
                         while (time < m_TweenScale.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
 
                     }
@@ -237,7 +237,7 @@ namespace HDPopup
                         while (time < m_TweenPosition.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
 
                     }
@@ -248,7 +248,7 @@ namespace HDPopup
                         while (time < m_TweenAlpha.duration)
                         {
                             time += Time.deltaTime;
-                            yield return null; ;
+                            yield return null;
                         }
 
                     }
