@@ -63,7 +63,7 @@ public class DataManager : Unity_Singleton<DataManager>
         public int MonsterIDX;
 
         //deco window
-        public int[] DecoLevel = new int[10];
+        public int[] DecoLevel = new int[(int)HDDefine.DecoType.Deco_Max];
     }
 
     /// <summary>
@@ -483,7 +483,7 @@ public class DataManager : Unity_Singleton<DataManager>
                     int i;
 
                     //deco
-                    for (i = 0; i < 10; i++)
+                    for (i = 0; i < (int)HDDefine.DecoType.Deco_Max; i++)
                     {
                         datafilewriter.Write(userInfo.DecoLevel[i]);
                     }
@@ -496,7 +496,7 @@ public class DataManager : Unity_Singleton<DataManager>
                     {
                         data = GetHeroData(i);
 
-                        for (int j = 0; j < 2; j++)
+                        for (int j = 0; j < (int)HDDefine.HeroUpgradeType.Max; j++)
                         {
                             // Stores the level count for each of the two upgrade slots. The reader
                             // replays that many upgrades instead of storing prices or attack.
@@ -518,7 +518,7 @@ public class DataManager : Unity_Singleton<DataManager>
                     datafilewriter.Write(BuffCount);
 
                     // Only buff types 0 to 4 are checked.
-                    for ( i=0; i<5; i++)
+                    for ( i=0; i<(int)HDDefine.BuffType.Max; i++)
                     {
                         if (publicBuff.IsValue((HDDefine.BuffType)i))
                         {
@@ -575,7 +575,7 @@ public class DataManager : Unity_Singleton<DataManager>
 
 
                     //deco
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < (int)HDDefine.DecoType.Deco_Max; i++)
                     {
                         userInfo.DecoLevel[i] = datafilereader.ReadInt32();
                     }
@@ -585,7 +585,7 @@ public class DataManager : Unity_Singleton<DataManager>
                     {
                         HeroData data = GetHeroData(i);
 
-                        for (int j = 0; j < 2; j++)
+                        for (int j = 0; j < (int)HDDefine.HeroUpgradeType.Max; j++)
                         {
                             int LevelUpCount = datafilereader.ReadInt32();
 

@@ -116,7 +116,7 @@ public class GameMain : MonoBehaviour {
 	{
 	    // Recomputed here because the field initialiser may run before the final screen size is
 	    // set.
-	    FixedRatio = (float)Screen.width / Screen.height / (9f / 16f);
+	    FixedRatio = (float)Screen.width / Screen.height / m_fResolutionRatio;
         
         // Back 해상도 비율
         setScale(BackgroundObject, new Vector3(0.202f, 0.202f, 0));

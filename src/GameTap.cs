@@ -105,9 +105,9 @@ public class GameTap : MonoBehaviour
 
     void LoadDecoButton()
     {
-        // Iterates decoration enum values from Deco_HeroCopy up to but not including 10; DecoLevel
-        // must have that many entries.
-        for (HDDefine.DecoType i = HDDefine.DecoType.Deco_HeroCopy; (int)i < 10; i++)
+        // Iterates decoration enum values from Deco_HeroCopy up to but not including Deco_Max;
+        // DecoLevel must have that many entries.
+        for (HDDefine.DecoType i = HDDefine.DecoType.Deco_HeroCopy; i < HDDefine.DecoType.Deco_Max; i++)
         {
             DecoButton button = AssetsManager.GetInstance().Load<DecoButton>(PrefabPath);
             button.Initialize(i, DataManager.GetInstance().GetUserInfo().DecoLevel[(int)i]);

@@ -261,7 +261,7 @@ public class HeroData
     {
         // Slot 0 holds the normal upgrade and slot 1 the bonus upgrade, following the
         // HeroUpgradeType indices used elsewhere.
-        UpgradeInfo = new UpgradeData[2];
+        UpgradeInfo = new UpgradeData[(int)HeroUpgradeType.Max];
         HeroPrefab = string.Empty;
         HeroName = string.Empty;
         HeroAttack = 0;
