@@ -1,4 +1,4 @@
-// Jobs 4-8 and 16: the training, item, shop and deco tabs, the bonus upgrade popup, the category tabs.
+// The training, item, shop and deco tabs, the bonus upgrade popup, the category tabs.
 using System.Linq;
 using HDDefine;
 using UnityEngine;
