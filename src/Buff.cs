@@ -11,7 +11,7 @@ public class Buff
 	private DataManager DM;
 
 	public float buffValue = 2;
-	public float defaulltValue = 1;
+	public float defaultValue = 1;
 	private string TimeFormat = "{0:d2}:{1:d2}";
 	private Dictionary<HDDefine.BuffType, BuffData> BuffList = new Dictionary<HDDefine.BuffType, BuffData>();
 	private List<HDDefine.BuffType> RemoveList = new List<HDDefine.BuffType>();
@@ -40,7 +40,7 @@ public class Buff
 
 	/// <summary>
 	/// Every active buff uses the same multiplier, buffValue (2), whatever its type, and an
-	/// inactive one gives defaulltValue (1). The BuffData.value field is never read here.
+	/// inactive one gives defaultValue (1). The BuffData.value field is never read here.
 	/// </summary>
 	public float GetValue(HDDefine.BuffType buffType)
 	{
@@ -49,7 +49,7 @@ public class Buff
 			return this.buffValue;
 		}
 
-		return this.defaulltValue;
+		return this.defaultValue;
 	}
 
 	public int GetBuffCount()

@@ -33,10 +33,10 @@ public class DataManager : Unity_Singleton<DataManager>
     public bool bSignFlag;
     public string UniqueID;
 
-    public bool mRankRefesh = false;
-    public HDDefine.RankRefreshState mRankeRefreshState = HDDefine.RankRefreshState.NONE;
+    public bool mRankRefresh = false;
+    public HDDefine.RankRefreshState mRankRefreshState = HDDefine.RankRefreshState.NONE;
 
-    System.Text.StringBuilder SaveListStrinbBuilder;
+    System.Text.StringBuilder SaveListStringBuilder;
     JsonWriter ListWriter;
 
     #region UserInfo
@@ -309,7 +309,7 @@ public class DataManager : Unity_Singleton<DataManager>
 
     #region DecoData
     DecoDataFile m_decoDataFile;
-    public int GetDecdoDataCount()
+    public int GetDecoDataCount()
     {
         return m_decoDataFile.Length;
     }
@@ -382,7 +382,7 @@ public class DataManager : Unity_Singleton<DataManager>
                 {
                     for(int i = 0; i<TraningButtonList.Count; i++)
                     {
-                        TraningButtonList[i].RefeshCountInfo();
+                        TraningButtonList[i].RefreshCountInfo();
                     }
                 }
                 break;
@@ -422,8 +422,8 @@ public class DataManager : Unity_Singleton<DataManager>
 
         Singleton<GooglePlayManager>.Instance.LoadLeaderBoards();
 
-        mRankRefesh = false;
-        mRankeRefreshState = HDDefine.RankRefreshState.Refreshing;
+        mRankRefresh = false;
+        mRankRefreshState = HDDefine.RankRefreshState.Refreshing;
     }
 
     void OnLeaderboardLoaded(GooglePlayResult result)
@@ -432,7 +432,7 @@ public class DataManager : Unity_Singleton<DataManager>
 
         if (result.IsSucceeded)
         {
-            mRankeRefreshState = HDDefine.RankRefreshState.Finish;
+            mRankRefreshState = HDDefine.RankRefreshState.Finish;
             Debug.Log("Telvino OnLeaderboardLoaded IsSucceeded");
 
             // Rank is only read once the load has succeeded; the state is Finish before
@@ -443,7 +443,7 @@ public class DataManager : Unity_Singleton<DataManager>
         }
         else
         {
-            mRankeRefreshState = HDDefine.RankRefreshState.Error;
+            mRankRefreshState = HDDefine.RankRefreshState.Error;
 
             Debug.Log("Telvino OnLeaderboardLoaded IsFaield");
         }
@@ -595,10 +595,10 @@ public class DataManager : Unity_Singleton<DataManager>
                             {
                                 data.UpgradeInfo[j].Price += data.UpgradeInfo[j].PriceAdd;
 
-                                // The rate only drops while the result stays above MinimunRate.
+                                // The rate only drops while the result stays above MinimumRate.
                                 // For example, with Rate 50, RateAdd 5 and a minimum of 40, it
                                 // goes to 45 and then stays at 45, because 40 is not above 40.
-                                if (data.UpgradeInfo[j].Rate - data.UpgradeInfo[j].RateAdd > data.UpgradeInfo[j].MinimunRate)
+                                if (data.UpgradeInfo[j].Rate - data.UpgradeInfo[j].RateAdd > data.UpgradeInfo[j].MinimumRate)
                                 {
                                     data.UpgradeInfo[j].Rate -= data.UpgradeInfo[j].RateAdd;
                                 }

@@ -58,22 +58,22 @@ public class DecoBuff : ChildMain
 					{
 						int cnt = 0;
 						int hCount = Unity_Singleton<DataManager>.GetInstance().GetHeroDataCount();
-						float herodemage = 0.0f;
+						float heroDamage = 0.0f;
 						for (int j = 0; j < hCount; ++j)
 						{
 							HeroData data = Unity_Singleton<DataManager>.GetInstance().GetHeroData(j);
 							if (data != null && data.OpenPrice == 0)
 							{
-								herodemage += data.GetDemage();
+								heroDamage += data.GetDamage();
 								++cnt;
 							}
 						}
 						
 						// If no hero is opened, cnt is 0 and the shot does no damage.
-						herodemage = cnt > 0 ? (herodemage / cnt) * deco.value : 0;
+						heroDamage = cnt > 0 ? (heroDamage / cnt) * deco.value : 0;
 						EffectBase turretEffect = Unity_Singleton<AssetsManager>.GetInstance().CreateGameObject<EffectBase>(Decolist.Find(data => data.type == i).effect.gameObject);
 						turretEffect.transform.parent = gameMain.EffectParent;
-						gameMain.MonsterAttack(herodemage, turretEffect, Vector3.zero);
+						gameMain.MonsterAttack(heroDamage, turretEffect, Vector3.zero);
 
 						deco.currentTime = 0;
 					}

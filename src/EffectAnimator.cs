@@ -20,7 +20,7 @@ public class EffectAnimator : EffectBase
 			this.animator.gameObject.SetActive(true);
 			if (autoDestory)
 			{
-				StartCoroutine(OnAutoDestory());
+				StartCoroutine(OnAutoDestroy());
 			}
 		}
 	}
@@ -37,7 +37,7 @@ public class EffectAnimator : EffectBase
 	/// Waits until layer 0 finishes one pass, where normalizedTime reaches 1. A looping state
 	/// reaches this at the end of its first cycle.
 	/// </summary>
-	IEnumerator OnAutoDestory()
+	IEnumerator OnAutoDestroy()
 	{
 		yield return new WaitUntil(delegate (){
 				return animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1;

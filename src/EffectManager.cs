@@ -70,12 +70,12 @@ public class EffectManager : MonoBehaviour
     GameObject HeroRevival;
     GameObject HealEffect;
     GameObject MonsterSkillHealEffect;
-    GameObject PosionEffect;
+    GameObject PoisonEffect;
 
     GameObject MonsterShield;
     GameObject MonsterRevival;
     GameObject MonsterSuperAttack;
-    GameObject MonstesrSuicideBombing;
+    GameObject MonsterSuicideBombing;
 
     GameObject CharacterUpgradeEffect;
     GameObject SkillUseButtonEffect;
@@ -84,7 +84,7 @@ public class EffectManager : MonoBehaviour
     GameObject PotionButtonEffect;
     GameObject SkillUseComment;
 
-    GameObject MonsterInvinchibleEffect;
+    GameObject MonsterInvincibleEffect;
     GameObject MonsterCriticalEffect;
 
     GameObject BonusMissileEffect;

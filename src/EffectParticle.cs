@@ -30,7 +30,7 @@ public class EffectParticle : EffectBase
 			// Looping systems are never auto-destroyed.
 			if (autoDestory && !this.particle.loop)
 			{
-				StartCoroutine(OnAutoDestory());
+				StartCoroutine(OnAutoDestroy());
 			}
 		}
 	}
@@ -43,7 +43,7 @@ public class EffectParticle : EffectBase
 		}
 	}
 
-	IEnumerator OnAutoDestory()
+	IEnumerator OnAutoDestroy()
 	{
 		yield return new WaitForSeconds(particle.duration);
 		Destroy(this.gameObject);

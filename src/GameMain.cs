@@ -258,7 +258,7 @@ public class GameMain : MonoBehaviour {
         // Android Back-Key 안드로이드 백키 처리 끝
 
 		MonsterTime += Time.deltaTime;
-        rankTIme += Time.deltaTime;
+        rankTime += Time.deltaTime;
         
         Unity_Singleton<DataManager>.GetInstance ().mTotalPlayTime +=  Time.deltaTime ;
         
@@ -333,9 +333,9 @@ public class GameMain : MonoBehaviour {
         Unity_Singleton<DataManager>.GetInstance().publicBuff.Update();
 
         // 현재 등수 확인.
-        if ( rankTIme >= 60  )
+        if ( rankTime >= 60  )
         {
-            rankTIme = 0;
+            rankTime = 0;
             if (Unity_Singleton<DataManager>.GetInstance().mGoogleRank > 0)
             {
                 Unity_Singleton<PopupManager>.GetInstance().CreateToast("당신은 전체 유저 중 " + Unity_Singleton<DataManager>.GetInstance().mGoogleRank + "등 입니다.");
@@ -368,21 +368,21 @@ public class GameMain : MonoBehaviour {
 		}
 		
 		// Critical multiplies before the deco buff; e.g. 100 damage, crit 2.0, buff 1.5 gives 300.
-		float fDemage = heroData.GetDemage();
+		float fDamage = heroData.GetDamage();
         if (Util.RateCheck(heroData.CriticalRate))
         {
-            fDemage *= heroData.CriticalPerent;
+            fDamage *= heroData.CriticalPercent;
         }
 
         // 버프 적용
         if (AttackBuff != null)
         {
-            fDemage *= AttackBuff.value;
+            fDamage *= AttackBuff.value;
         }
 		
 		// effectPosition is always zero here, so the effect is placed at a random point near the
 		// monster.
-		MonsterAttack( fDemage, effect, effectPosition );
+		MonsterAttack( fDamage, effect, effectPosition );
 
     }
 
@@ -394,7 +394,7 @@ public class GameMain : MonoBehaviour {
         return monster.monsterData.Property.GetMaxHp();
     }
 
-    public void MonsterAttack(float fDemage, EffectBase effect, Vector3 effectPosition)
+    public void MonsterAttack(float fDamage, EffectBase effect, Vector3 effectPosition)
 	{
 		// Effects arriving with no monster, or a dying one, are destroyed so they do not linger.
 		if( monster == null )
@@ -435,10 +435,10 @@ public class GameMain : MonoBehaviour {
 			return;
 		}
 
-		monster.Hit((long)fDemage);
+		monster.Hit((long)fDamage);
 
         // 골드 획득 기본 * 버프
-        var recieveGold = (int)(monster.monsterData.Property.HpPerGetGold * fDemage * Unity_Singleton<DataManager>.GetInstance().publicBuff.GetValue(HDDefine.BuffType.Buff_GetGold));
+        var receiveGold = (int)(monster.monsterData.Property.HpPerGetGold * fDamage * Unity_Singleton<DataManager>.GetInstance().publicBuff.GetValue(HDDefine.BuffType.Buff_GetGold));
         // 추가 획득 확률 검출
         var decoResult =  decoBuff.GetDecoBuff(HDDefine.DecoType.Deco_CoinBank);
         // Coin bank deco multiplies the whole hit's gold by chance.
@@ -446,11 +446,11 @@ public class GameMain : MonoBehaviour {
         {
             if(Util.RateCheck(decoResult.rate))
             {
-                recieveGold = (int)(recieveGold * decoResult.value);  
+                receiveGold = (int)(receiveGold * decoResult.value);  
             }
         }
         
-		Unity_Singleton<DataManager>.GetInstance().PlusPrice( HDDefine.PriceType.Gold,  recieveGold);
+		Unity_Singleton<DataManager>.GetInstance().PlusPrice( HDDefine.PriceType.Gold,  receiveGold);
 		
 		MonsterHPBar.value = monster.monsterData.GetHpPercent();
 		MonsterHP.text = string.Format("{0}/{1}", monster.monsterData.Property.Hp, monster.monsterData.Property.GetMaxHp());
@@ -465,9 +465,9 @@ public class GameMain : MonoBehaviour {
 		RefreshUserInfo();
 	}
 
-    private void MonsterDead(HDDefine.AnimationType animtionType)
+    private void MonsterDead(HDDefine.AnimationType animationType)
     {
-        if (animtionType == HDDefine.AnimationType.dead)
+        if (animationType == HDDefine.AnimationType.dead)
         {
             BossLimitObject.SetActive(false);
             // 돌파석   플레이어 버프 적용
@@ -538,7 +538,7 @@ public class GameMain : MonoBehaviour {
 	public void LoadData()
 	{
 		// The singleton is torn down so the Title scene reloads all data from scratch.
-		Unity_Singleton<DataManager>.SingletonDestory();
+		Unity_Singleton<DataManager>.SingletonDestroy();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
 	}
 	
@@ -634,7 +634,7 @@ public class GameMain : MonoBehaviour {
     public GameObject BackgroundObject;
     public GameObject BossReTryButton;
 
-    float rankTIme = 0;
+    float rankTime = 0;
 
     public void BossRestart()
     {

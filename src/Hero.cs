@@ -206,7 +206,7 @@ public class UpgradeData
     public int PriceAdd;
     public float Rate;
     public float RateAdd;
-    public float MinimunRate;
+    public float MinimumRate;
 
     public int AddPrice;
     public int AddPriceAdd;
@@ -223,7 +223,7 @@ public class UpgradeData
         PriceAdd = upgrade.PriceAdd;
         Rate = upgrade.Rate;
         RateAdd = upgrade.RateAdd;
-        MinimunRate = upgrade.MinimunRate;
+        MinimumRate = upgrade.MinimumRate;
 
         AddPrice = upgrade.AddPrice;
         AddPriceAdd = upgrade.AddPriceAdd;
@@ -319,7 +319,7 @@ public class HeroData
     /// <summary>
     /// 크리티컬 데미지
     /// </summary>
-    public float CriticalPerent { get; private set; }
+    public float CriticalPercent { get; private set; }
 
     /// <summary>
     /// 적 위치까지 걸어가는 시간
@@ -359,16 +359,16 @@ public class HeroData
     /// <summary>
     /// 실제 데미지 반영
     /// </summary>
-    public float GetDemage()
+    public float GetDamage()
     {
-        float tempDemage = HeroAttack;
-        tempDemage += HeroAttack * HeroAttackAdd;
+        float tempDamage = HeroAttack;
+        tempDamage += HeroAttack * HeroAttackAdd;
         if (CrazyMode != null)
         {
-            tempDemage *= CrazyMode.AttackRate;
+            tempDamage *= CrazyMode.AttackRate;
         }
 
-        return tempDemage;
+        return tempDamage;
     }
 
     /// <summary>
@@ -410,22 +410,22 @@ public class HeroData
     /// <summary>
     /// 베이스 업그레이드 설정 1
     /// </summary>
-    public void SetAttackData(int RemoteAttackIdx, float Attack, float CriticalRate, float CriticalPerent, UpgradeData NormalUpgrade, UpgradeData BonusUpgrade)
+    public void SetAttackData(int RemoteAttackIdx, float Attack, float CriticalRate, float CriticalPercent, UpgradeData NormalUpgrade, UpgradeData BonusUpgrade)
     {
         this.RemoteAttackIdx = RemoteAttackIdx;
         this.HeroAttack = Attack;
         this.CriticalRate = CriticalRate;
-        this.CriticalPerent = CriticalPerent;
+        this.CriticalPercent = CriticalPercent;
         this.UpgradeInfo[(int)HeroUpgradeType.Normal] = NormalUpgrade;
         this.UpgradeInfo[(int)HeroUpgradeType.Bonus] = BonusUpgrade;
     }
 
-    public void SetAttackData(int RemoteAttackIdx, float Attack, float CriticalRate, float CriticalPerent, int AttackDistance)
+    public void SetAttackData(int RemoteAttackIdx, float Attack, float CriticalRate, float CriticalPercent, int AttackDistance)
     {
         this.RemoteAttackIdx = RemoteAttackIdx;
         this.HeroAttack = Attack;
         this.CriticalRate = CriticalRate;
-        this.CriticalPerent = CriticalPerent;
+        this.CriticalPercent = CriticalPercent;
         this.AttackDistance = AttackDistance;
     }
 

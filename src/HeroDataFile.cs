@@ -56,7 +56,7 @@ public class HeroDataFile : HDDataFile
 			upgradeData.PriceAdd = reader.getInt();
 			upgradeData.Rate = reader.getInt() / 1000f / 100f;
 			upgradeData.RateAdd = reader.getInt() / 1000f / 100f;
-			upgradeData.MinimunRate = reader.getInt() / 1000f / 100f;
+			upgradeData.MinimumRate = reader.getInt() / 1000f / 100f;
 			data.SetUpgradeData(i, upgradeData);
 			
 		}

@@ -101,9 +101,9 @@ public class Monster : MonoBehaviour
         }
     }
 
-    public void Hit(long Demage)
+    public void Hit(long damage)
     {
-        monsterData.Hit(Demage);
+        monsterData.Hit(damage);
         StartCoroutine(ObjectShake(transform, 0.1f));
     }
 

@@ -11,9 +11,9 @@ public class MonsterData
         this.monsterType = monsterType;
     }
 
-    public void Hit(long Demage)
+    public void Hit(long damage)
     {
-        Property.Hit(Demage);
+        Property.Hit(damage);
     }
 
     /// <summary>

@@ -55,10 +55,10 @@ public class MonsterProperty
 	}
 	
 	//! 데미지 받기
-	public void Hit(long Demage)
+	public void Hit(long damage)
 	{
 		// Hp is clamped at 0, so overkill damage never leaves a negative value.
-		this.Hp -= Demage;
+		this.Hp -= damage;
 		if (this.Hp < 0)
 		{
 			this.Hp = 0;

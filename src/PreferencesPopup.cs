@@ -65,7 +65,7 @@ public class PreferencesPopup : PopupBase
 
     #endregion
 
-    #region Mathod
+    #region Method
     protected override void InitializePopup()
     {
         // Setting m_MeObject first lets the base class manage this popup before any label work

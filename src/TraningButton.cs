@@ -57,7 +57,7 @@ public class TraningButton : MonoBehaviour
             HeroOpenPrevLabel.RefreshText();
         }
 
-        RefeshInfo();
+        RefreshInfo();
 
         // An OpenPrice of zero or less means the hero is already owned, so the buy button is
         // hidden and HeroMax counts it. Each call adds one, so calling Initialize twice on the
@@ -69,7 +69,7 @@ public class TraningButton : MonoBehaviour
         }
         else
         {
-            // Runs after RefeshInfo, which always clears the lock and shows the portrait, so this
+            // Runs after RefreshInfo, which always clears the lock and shows the portrait, so this
             // re-locks unhired heroes.
             LockSpriteObject.SetActive(true);
             HeroImage.gameObject.SetActive(false);
@@ -84,7 +84,7 @@ public class TraningButton : MonoBehaviour
     /// <summary>
     /// Recolours only the buy button, without rebuilding the rest of the slot.
     /// </summary>
-    public void RefeshCountInfo()
+    public void RefreshCountInfo()
     {
         if (heroData.Index > 0 && PrevHeroData != null)
         {
@@ -107,7 +107,7 @@ public class TraningButton : MonoBehaviour
     /// <summary>
     /// 영웅 슬롯 정보 갱신
     /// </summary>
-    private void RefeshInfo()
+    private void RefreshInfo()
     {
         HeroName.text = TextManager.GetInstance().GetText(heroData.HeroName);
 
@@ -149,7 +149,7 @@ public class TraningButton : MonoBehaviour
         //공격력
         if (heroData.CrazyMode == null)
         {
-            Attack.text = string.Format(numberFormat, heroData.GetDemage() / heroData.BuildSpeed);
+            Attack.text = string.Format(numberFormat, heroData.GetDamage() / heroData.BuildSpeed);
         }
         else
         {
@@ -235,7 +235,7 @@ public class TraningButton : MonoBehaviour
                 heroData.UpgradeInfo[(int)HeroUpgradeType.Normal].HeroLevel++;
 
                 PopupManager.GetInstance().CreateToast(TextManager.GetInstance().GetText("UpgradeText"));
-                RefeshInfo();
+                RefreshInfo();
                 PS.gameObject.SetActive(true);
                 // Stopping before playing restarts the particle effect if it is still running from
                 // an earlier success.
@@ -260,7 +260,7 @@ public class TraningButton : MonoBehaviour
         upgradePopup.Initialize(heroData.HeroProfile, heroData.UpgradeInfo[(int)HeroUpgradeType.Bonus], heroData.RankKey, () =>
         {
             heroData.AddAttackRate(heroData.UpgradeInfo[(int)HeroUpgradeType.Bonus].AttackAdd);
-            RefeshInfo();
+            RefreshInfo();
         }
         );
     }

@@ -25,7 +25,7 @@ public class Unity_Singleton<T> : MonoBehaviour where T : MonoBehaviour, new()
         Initialize();
     }
 
-    public static void SingletonDestory()
+    public static void SingletonDestroy()
     {
         GameObject.Destroy(instance.gameObject);
     }

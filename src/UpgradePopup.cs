@@ -81,8 +81,8 @@ public class UpgradePopup : PopupBase
         }
 
         // 성공 확률 설정
-        // Shows the rate the next roll uses: OkButtonClick clamps it up to MinimunRate.
-        float fValue = Mathf.Max(upgradeData.Rate, upgradeData.MinimunRate) * 100.0f;
+        // Shows the rate the next roll uses: OkButtonClick clamps it up to MinimumRate.
+        float fValue = Mathf.Max(upgradeData.Rate, upgradeData.MinimumRate) * 100.0f;
         Rate.text = string.Format("{0}%", Mathf.Round(fValue));
 
         // 영웅 이미지 설정
@@ -104,7 +104,7 @@ public class UpgradePopup : PopupBase
 
         // Rank is read only when the global refresh has finished; otherwise a placeholder is shown
         // and refresh makes UpdatePopup fill it in later.
-        if (Unity_Singleton<DataManager>.GetInstance().mRankeRefreshState == RankRefreshState.Finish)
+        if (Unity_Singleton<DataManager>.GetInstance().mRankRefreshState == RankRefreshState.Finish)
         {
             GPLeaderBoard leaderboard = GooglePlayManager.Instance.GetLeaderBoard(mHeroRankKey);
             // A rank of 0 or less is treated as not ranked.
@@ -133,10 +133,10 @@ public class UpgradePopup : PopupBase
         if (Util.PriceCheck(PriceType.UpgradeStone, upgradeData.Price) && Util.PriceCheck(PriceType.Gold, upgradeData.AddPrice))
         {
             // The rate is clamped up to the minimum before the roll, so repeated successes never
-            // drop the chance below MinimunRate.
-            if (upgradeData.Rate < upgradeData.MinimunRate)
+            // drop the chance below MinimumRate.
+            if (upgradeData.Rate < upgradeData.MinimumRate)
             {
-                upgradeData.Rate = upgradeData.MinimunRate;
+                upgradeData.Rate = upgradeData.MinimumRate;
             }
             // Both costs are deducted whether the roll succeeds or fails.
             Unity_Singleton<DataManager>.GetInstance().MinusPrice(PriceType.UpgradeStone, upgradeData.Price);
@@ -223,9 +223,9 @@ public class UpgradePopup : PopupBase
     /// Waits, plays success particles, fades the result text in, pauses half a second, then
     /// rebuilds the popup and updates the rank if it is ready.
     /// </summary>
-    IEnumerator TextShow(UILabel Text, float delrayTime, float duration, bool bSuccess)
+    IEnumerator TextShow(UILabel Text, float delayTime, float duration, bool bSuccess)
     {
-        yield return new WaitForSeconds(delrayTime);
+        yield return new WaitForSeconds(delayTime);
 
         Text.gameObject.SetActive(true);
         Text.alpha = 0.0f;
@@ -261,7 +261,7 @@ public class UpgradePopup : PopupBase
         if (leaderboard.CurrentPlayerScoreLoaded)
         {
             GPScore score = leaderboard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
-            if (score.Rank > 0 && Unity_Singleton<DataManager>.GetInstance().mRankeRefreshState == RankRefreshState.Finish)
+            if (score.Rank > 0 && Unity_Singleton<DataManager>.GetInstance().mRankRefreshState == RankRefreshState.Finish)
             {
                 mGoogleRank = score.Rank;
                 RankLabel.text = string.Format(Unity_Singleton<HDTextLanguage.TextManager>.GetInstance().GetText("RankingFormatText"), mGoogleRank);
@@ -277,7 +277,7 @@ public class UpgradePopup : PopupBase
     /// </summary>
     protected override void UpdatePopup()
     {
-        if (refresh == true && Unity_Singleton<DataManager>.GetInstance().mRankeRefreshState == RankRefreshState.Finish)
+        if (refresh == true && Unity_Singleton<DataManager>.GetInstance().mRankRefreshState == RankRefreshState.Finish)
         {
             GPLeaderBoard leaderboard = GooglePlayManager.Instance.GetLeaderBoard(mHeroRankKey);
             if (leaderboard.CurrentPlayerScoreLoaded)

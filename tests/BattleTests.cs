@@ -336,7 +336,7 @@ public class BattleTests
         ToStage(10);
         Assert.True(Play.Find(Btn(0) + "/CrazyModeText").activeSelf);
         Assert.Equal("CRAZY!", Play.Text(Btn(0) + "/CrazyModeText"));
-        Assert.Equal(20f, Hero(0).GetDemage());
+        Assert.Equal(20f, Hero(0).GetDamage());
         Play.Tap(Btn(0));
         int[] hit = NextHit();
         Assert.Contains(hit[0], new[] { 20, 40 });
@@ -350,7 +350,7 @@ public class BattleTests
             Assert.True(Play.Find(Btn(i) + "/CrazyModeText").activeSelf, "hero " + i);
         Assert.False(Play.Find(Btn(3) + "/CrazyModeText").activeSelf);
         Assert.Null(Hero(3).CrazyMode);
-        Assert.Equal(50f, Hero(2).GetDemage());
+        Assert.Equal(50f, Hero(2).GetDamage());
         Play.NoErrors();
     }
 

@@ -133,7 +133,7 @@ public class TabTests
 
         // A failed roll takes both costs and raises nothing.
         bonus.Rate = 0;
-        bonus.MinimunRate = 0;
+        bonus.MinimumRate = 0;
         Play.Tap(Pop + "/OkButton");
         Assert.Equal(95, Play.User.UpgradeStone);
         Assert.Equal(900UL, Play.User.Gold);
@@ -146,7 +146,7 @@ public class TabTests
         Assert.Equal("0%", Play.Text(Pop + "/Rate"));
 
         // A rate below the minimum is raised to it before the roll.
-        bonus.MinimunRate = 1;
+        bonus.MinimumRate = 1;
         Play.Tap(Pop + "/OkButton");
         Assert.Equal(1, bonus.HeroLevel);
         Assert.Equal(0.95f, bonus.Rate, 4);

@@ -49,7 +49,7 @@ namespace DraleRia
         {
         }
 
-        // For GCM callback wtih Java
+        // For GCM callback with Java
         public void GcmTokenCallback(string token)
         {
             if (!string.IsNullOrEmpty(token))

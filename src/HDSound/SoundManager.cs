@@ -159,14 +159,14 @@ namespace HDSound
             if (oldSound.isPlaying)
             {
                 float timer = 0f;
-                float origianlVolume = oldSound.volume;
+                float originalVolume = oldSound.volume;
                 while (timer < fadeOutTime)
                 {
                     yield return null;
 
                     timer += Time.deltaTime;
                     float volumeRate = Mathf.Max(0, 1 - (timer / fadeOutTime));
-                    oldSound.volume = origianlVolume * volumeRate;
+                    oldSound.volume = originalVolume * volumeRate;
                 }
                 if (newSound != null)
                 {
@@ -174,7 +174,7 @@ namespace HDSound
                 }
 
                 // 볼륨을 원복한다
-                oldSound.volume = origianlVolume;
+                oldSound.volume = originalVolume;
             }
             else
             {
@@ -186,7 +186,7 @@ namespace HDSound
             {
                 yield return new WaitForSeconds(startDelayTime);
 
-                float origianlVolume = newSound.volume;
+                float originalVolume = newSound.volume;
 
                 AudioSource sound = PlaySound(newSound, loop, 0);
 
@@ -201,9 +201,9 @@ namespace HDSound
 
                     timer += Time.deltaTime;
                     float volumeRate = Mathf.Min(1, timer / fadeInTime);
-                    sound.volume = origianlVolume * volumeRate;
+                    sound.volume = originalVolume * volumeRate;
                 }
-                sound.volume = origianlVolume;
+                sound.volume = originalVolume;
 
                 if (onEnd != null)
                 {
