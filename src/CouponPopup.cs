@@ -59,10 +59,10 @@ public class CouponPopup : PopupBase
     //-------------------------------------------------------------------------------------------
     public void CouponOkClick()
     {
-        // The label text is sent in upper case, which makes codes case-insensitive from the user's
-        // side.
         // A null callback is passed, so all results are handled inside Web_Coupon.Receive.
         Web_Coupon web_Coupon = new Web_Coupon(null);
+        // The label text is sent in upper case, which makes codes case-insensitive from the user's
+        // side.
         web_Coupon.couponText = CouponLabel.text.ToUpper();
         
         Unity_Singleton<NetworkManager>.GetInstance().Web_Request(web_Coupon, false);

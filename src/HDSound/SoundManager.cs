@@ -168,10 +168,7 @@ namespace HDSound
                     float volumeRate = Mathf.Max(0, 1 - (timer / fadeOutTime));
                     oldSound.volume = originalVolume * volumeRate;
                 }
-                if (newSound != null)
-                {
-                    oldSound.Stop();
-                }
+                oldSound.Stop();
 
                 // 볼륨을 원복한다
                 oldSound.volume = originalVolume;

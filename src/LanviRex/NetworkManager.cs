@@ -108,23 +108,17 @@ namespace LanviRex
         {
             WWW sendWWW = new WWW(URL);
             float timer = 0.0f;
-            bool failed = false;
             while (!sendWWW.isDone)
             {
                 if (timer > 5f)
                 {
-                    failed = true;
                     break;
                 }
                 timer += Time.deltaTime;
                 yield return null;
             }
 
-            if (failed || sendWWW.isDone)
-            {
-                sendWWW.Dispose();
-
-            }
+            sendWWW.Dispose();
         }
         #endregion
 
